@@ -1,0 +1,32 @@
+using IntegrationService.Model;
+
+namespace IntegrationService.Transformer
+{
+    /// <summary>
+    /// This class has no PostSharp Log attributes, unlike the other transformers, so it is not
+    /// traced.
+    /// </summary>
+    public class TransformChangeHistoryTransformer : ITransformer<TransformChangeDTO, TransformChangeHistoryDTO>
+    {
+        public TransformChangeHistoryDTO HRToSH(TransformChangeDTO sourceDto)
+        {
+            // OperationDate is stamped with local machine time at mapping time, not taken from the
+            // source. That means two mappings of the same change get different dates.
+            return new TransformChangeHistoryDTO()
+            {
+                SourceFkId = sourceDto.SourceFkId,
+                SourceFkName = sourceDto.SourceFkName,
+                TargetFkId = sourceDto.TargetFkId,
+                TargetFkName = sourceDto.TargetFkName,
+                EntityName = sourceDto.EntityName,
+                OperationType = sourceDto.OperationType,
+                LoadType = sourceDto.LoadType,
+                InsertDate = sourceDto.InsertDate,
+                OperationDate = System.DateTime.Now,
+                SourceTypeId = sourceDto.SourceTypeId,
+                TargetTypeId = sourceDto.TargetTypeId,
+                ResultCode = sourceDto.ResultCode
+            };
+        }
+    }
+}
