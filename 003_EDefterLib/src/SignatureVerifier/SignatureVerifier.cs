@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
 using System.Xml;
 using Org.BouncyCastle.Asn1;
-using Org.BouncyCastle.Asn1.OiwObjects;
 using Org.BouncyCastle.Asn1.Tsp;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Cms;
@@ -584,7 +583,7 @@ namespace SignatureVerifier
                 DigestInfo e = cmsCompare.getDigestInfo();
 
                 _xadesSigner.SetMatch(isSignValid, cmsCompare, Digest.FromPrecalculatedData(e.AlgorithmID.ObjectID, e.GetDigest()));
-                _xadesSigner.getXmlMatch().signatureCoincidence = isSignValid ? XadesMatch.state.True : XadesMatch.state.False;
+                _xadesSigner.getXmlMatch().signatureCoincidence = isSignValid ? XadesMatch.state.Ok : XadesMatch.state.Error;
             }
             catch
             {
@@ -648,7 +647,7 @@ namespace SignatureVerifier
 
                             var compSign = XmlUtilities.CompareArray(cmsCompare.getHash(), digestInfo.GetDigest());
                             _xadesSigner.SetMatch(compSign, cmsCompare, Digest.FromPrecalculatedData(digestInfo.AlgorithmID.ObjectID, digestInfo.GetDigest()));
-                            _xadesSigner.getXmlMatch().signatureCoincidence = compSign ? XadesMatch.state.True : XadesMatch.state.False;
+                            _xadesSigner.getXmlMatch().signatureCoincidence = compSign ? XadesMatch.state.Ok : XadesMatch.state.Error;
                         }
                     }
                 }
@@ -745,7 +744,7 @@ namespace SignatureVerifier
             {
                 _verificationResults.Add(new VerificationResult() { Status = VerificationStatus.Nok, Label = "İmza Sertifikası", Message = "İmza içeriğinde kullanılan sertifika dijital imza amacı taşımamaktadır" });
             }
-            if ((_xadesSigner.getMatch().error != XadesError.NO_ERROR) || !(_xadesSigner.getMatch().matchAttributes))
+            if ((_xadesSigner.getMatch().error != SignMatch.Error.NONE) || !(_xadesSigner.getMatch().matchAttributes))
             {
                 _verificationResults.Add(new VerificationResult() { Status = VerificationStatus.Nok, Label = "İmza Yapısı", Message = "Hatalı imza yapısı" });
             }
