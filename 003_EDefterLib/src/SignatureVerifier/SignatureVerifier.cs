@@ -588,6 +588,7 @@ namespace SignatureVerifier
             catch
             {
                 _otherIntegrityFailures = true;
+                _xadesSigner.getXmlMatch().signatureCoincidence = XadesMatch.state.Error;
             }
         }
 
@@ -655,6 +656,7 @@ namespace SignatureVerifier
             catch
             {
                 _otherIntegrityFailures = true;
+                _xadesSigner.getXmlMatch().signatureCoincidence = XadesMatch.state.Error;
             }
         }
 

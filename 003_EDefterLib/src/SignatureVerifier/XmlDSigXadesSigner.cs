@@ -159,7 +159,7 @@ namespace SignatureVerifier
     {
 	    public Cms ts;
 	
-	    private XadesMatch match;		
+	    private XadesMatch match = new XadesMatch();		
 	
         public XadesSigner() 
         {

@@ -53,6 +53,16 @@ namespace Backend.Tests.SignatureVerifier
         }
 
         [Fact]
+        public void ChangedSignatureValueGivesNokOnStructureAndTimeStamp()
+        {
+            var value = "<SignatureValue>";
+            var at = Signed.Value.IndexOf(value) + value.Length;
+            var rows = Verify(Signed.Value.Substring(0, at) + (Signed.Value[at] == 'A' ? 'B' : 'A') + Signed.Value.Substring(at + 1));
+            Assert.Equal(VerificationStatus.Nok, rows.Single(r => r.Label == "İmza Yapısı").Status);
+            Assert.Equal(VerificationStatus.Nok, rows.Single(r => r.Label == "Zaman Damgası Geçerliliği").Status);
+        }
+
+        [Fact]
         public void UnsignedLedgerGivesNoSignatureFound()
         {
             var row = Assert.Single(Verify(Ledger));
