@@ -66,36 +66,10 @@ namespace Dorlevel.Notification.WinService
         {
             // Each name is the default namespace plus the Lib folder plus the file name; the
             // resource must be marked as embedded under exactly that name.
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Dapper.Contrib.dll", "Dapper.Contrib.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Dapper.dll", "Dapper.dll", false);
             EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.log4net.dll", "log4net.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Dorlevel.Database.dll", "Dorlevel.Database.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Dorlevel.Framework.Common.dll", "Dorlevel.Framework.Common.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Dorlevel.Framework.SsoService.SsoContracts.dll", "Dorlevel.Framework.SsoService.SsoContracts.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Dorlevel.Infrastructure.Contracts.dll", "Dorlevel.Infrastructure.Contracts.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Dorlevel.Notification.dll", "Dorlevel.Notification.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Dorlevel.Reminder.dll", "Dorlevel.Reminder.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Dorlevel.Notification.RestService.dll", "Dorlevel.Notification.RestService.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Dorlevel.Notification.WebSocket.dll", "Dorlevel.Notification.WebSocket.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Dorlevel.Utils.dll", "Dorlevel.Utils.dll", false);
             EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Newtonsoft.Json.dll", "Newtonsoft.Json.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.NLog.dll", "NLog.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.SuperSocket.Common.dll", "SuperSocket.Common.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.SuperSocket.SocketBase.dll", "SuperSocket.SocketBase.dll", false);
-            // These two are written next to the executable instead of loaded from memory.
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.SuperSocket.SocketEngine.dll", "SuperSocket.SocketEngine.dll", true);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.SuperWebSocket.dll", "SuperWebSocket.dll", false);
             EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Topshelf.dll", "Topshelf.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Microsoft.Owin.dll", "Microsoft.Owin.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Microsoft.Owin.Host.HttpListener.dll", "Microsoft.Owin.Host.HttpListener.dll", true);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Microsoft.Owin.Hosting.dll", "Microsoft.Owin.Hosting.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.System.Net.Http.Formatting.dll", "System.Net.Http.Formatting.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.System.Web.Http.dll", "System.Web.Http.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.System.Web.Http.Owin.dll", "System.Web.Http.Owin.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Owin.dll", "Owin.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Quartz.dll", "Quartz.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Common.Logging.Core.dll", "Common.Logging.Core.dll", false);
-            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.Common.Logging.dll", "Common.Logging.dll", false);
+            EmbeddedAssembly.Load("Dorlevel.Notification.WinService.Lib.websocket-sharp.dll", "websocket-sharp.dll", false);
 
         }
         static Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
