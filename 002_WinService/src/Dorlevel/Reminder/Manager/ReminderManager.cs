@@ -58,18 +58,11 @@ namespace Dorlevel.Reminder.Manager
                     return;
                 try
                 {
-                    try
+                    foreach (ReminderItem item in due)
                     {
-                        foreach (ReminderItem item in due)
-                        {
-                            Ws.Send(item.Message);
-                            item.Completed = true;
-                        }
-                    }
-                    finally
-                    {
-                        if (due[0].Completed)
-                            Save();
+                        Ws.Send(item.Message);
+                        item.Completed = true;
+                        Save();
                     }
                 }
                 catch (Exception ex)
