@@ -1,7 +1,6 @@
 using SafetyHealthIntegration;
 using System;
 using System.Collections.Generic;
-using Personel = IntegrationService.Product.Personel;
 using IntegrationService.Util;
 
 namespace IntegrationService.Service.WSDLService

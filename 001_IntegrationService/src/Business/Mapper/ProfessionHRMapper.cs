@@ -1,0 +1,9 @@
+using IntegrationService.DataAccess.Entity;
+using IntegrationService.Model.HR;
+
+namespace IntegrationService.Business.Mapper
+{
+    public class ProfessionHRMapper : BaseMapper<ProfessionEntity, ProfessionHRDTO>
+    {
+    }
+}

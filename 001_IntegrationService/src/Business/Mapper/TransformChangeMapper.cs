@@ -1,0 +1,9 @@
+using IntegrationService.DataAccess.Entity;
+using IntegrationService.Model;
+
+namespace IntegrationService.Business.Mapper
+{
+    public class TransformChangeMapper : BaseMapper<TransformChangeEntity, TransformChangeDTO>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using IntegrationService.DataAccess.Entity.HR;
+
+namespace IntegrationService.DataAccess.DAO
+{
+    public class EmployeeDAO : BaseDAO<EmployeeEntity>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace IntegrationService.Util.Logger
+{
+    public interface ILogger
+    {
+        void LogMessage(string message);
+    }
+}
