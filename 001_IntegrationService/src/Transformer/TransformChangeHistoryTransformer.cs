@@ -11,9 +11,11 @@ namespace IntegrationService.Transformer
         public TransformChangeHistoryDTO HRToSH(TransformChangeDTO sourceDto)
         {
             // OperationDate is stamped with local machine time at mapping time, not taken from the
-            // source. That means two mappings of the same change get different dates.
+            // source. That means two mappings of the same change get different dates. Each history
+            // row gets a key of its own.
             return new TransformChangeHistoryDTO()
             {
+                Id = System.Guid.NewGuid(),
                 SourceFkId = sourceDto.SourceFkId,
                 SourceFkName = sourceDto.SourceFkName,
                 TargetFkId = sourceDto.TargetFkId,
