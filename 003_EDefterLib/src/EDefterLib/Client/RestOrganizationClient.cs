@@ -9,9 +9,7 @@ using EDefterLib.Entity;
 using EDefterLib.Enums;
 using EDefterLib.utils;
 using EDefterLib.db;
-using Dorlevel.Framework.SsoService.Service;
 using Dorlevel.Framework.SsoService.SsoContracts.Response;
-using Dorlevel.Framework.SsoService.SsoContracts.Dto;
 using Dorlevel.Framework.SsoService.SsoContracts.Enums;
 
 namespace EDefterLib.Client

@@ -1,8 +1,6 @@
 using EDefterLib.DataModel;
 using EDefterLib.db;
 using EDefterLib.Entity;
-using EDefterLib.db.Oracle;
-using EDefterLib.db.SQL;
 using EDefterLib.Enums;
 using EDefterLib.Exceptions;
 using EFaturaContracts;
@@ -183,7 +181,7 @@ namespace EDefterLib.Service
             if (fileInfoRows == null || !fileInfoRows.Any())
                 return false;
 
-            var ledgers = fileInfoRows.Where(t => t.Tip == (int) LedgerType.Ledger);
+            var ledgers = fileInfoRows.Where(t => t.Tip == (int) DefterTypeEnum.YevmiyeDefter);
             if (!ledgers.Any())
                 return false;
 
@@ -315,11 +313,11 @@ namespace EDefterLib.Service
             if (!ledgers.Any())
                 return null;
 
-            // Only Created or Signed files are kept, ordered by year, month and part. Parts of one
+            // Only created or downloaded (not yet sent) files are kept, ordered by year, month and part. Parts of one
             // period then collapse into a single entry per year, month, business, company and
             // branch.
             var records = ledgers
-                .Where(t => (t.Durum == (short)FileStatus.Created || t.Durum == (short)FileStatus.Signed))
+                .Where(t => (t.Durum == (short)DurumEnum.FileCreated || t.Durum == (short)DurumEnum.ZipFileDownloaded))
                 .OrderBy(t => t.YilKodu)
                 .ThenBy(t => t.AyKodu)
                 .ThenBy(t => t.Part);
@@ -344,10 +342,9 @@ namespace EDefterLib.Service
         {
             var ledgers = _repo.GetToBeQueriedFiles();
 
-            // Monthly approval files are excluded, and CollectiveSealed counts as pending here,
-            // unlike in GetToBeSendLedgersToService.
+            // Ledger report (DR) files are excluded.
             var records = ledgers
-                .Where(t => (t.Durum == (short)FileStatus.Created || t.Durum == (short)FileStatus.CollectiveSealed || t.Durum == (short)FileStatus.Signed) && t.Tip != (short)LedgerType.MonthlyApproval  && t.MuhurlemeTip == (short)typeSign)
+                .Where(t => (t.Durum == (short)DurumEnum.FileCreated || t.Durum == (short)DurumEnum.ZipFileDownloaded) && t.Tip != (short)DefterTypeEnum.DefterRaporBerat  && t.MuhurlemeTip == (short)typeSign)
                 .OrderBy(t => t.YilKodu)
                 .ThenBy(t => t.AyKodu)
                 .ThenBy(t => t.Part);
@@ -360,7 +357,7 @@ namespace EDefterLib.Service
             var defters = GetCreatedDeftersInFiscal(new NEdefter
             {
                 Tip = 0,
-                Sirket = ConnectionParams.DbType == DbType.Oracle ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
+                Sirket = ConnectionParams.DbType == DbTypeEnum.Sql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                 IsletmeKodu = ConnectionParams.IsletmeKodu,
                 SubeKodu = ConnectionParams.SubeKodu,
             },bFormMas.FISCALYEARSTART.Year, bFormMas.FISCALYEAREND.Year, bFormMas.FISCALYEARSTART.Month, bFormMas.FISCALYEAREND.Month );
@@ -368,7 +365,7 @@ namespace EDefterLib.Service
             if (!defters.Any())
                 return AccountDetailType.NotSet;
 
-            var successDefters = defters.Where(t => t.Durum == (short) FileStatus.Success);
+            var successDefters = defters.Where(t => t.Durum == (short) DurumEnum.Approved);
 
             if (!successDefters.Any())
                 return AccountDetailType.NotSet;

@@ -12,7 +12,7 @@ using Ionic.Zip;
 using log4net;
 using EDefterLib.db;
 using System.Web;
-using DorlevelMuhAcikKodlari = EDefterLib.utils.Constants.UyumYardimciDefterKodlariEnum;
+using EDefterLib.Enums;
 using Dorlevel.Framework.SsoService.SsoContracts.Response;
 using Dorlevel.Framework.SsoService.SsoContracts.Enums;
 using EDefterLib.Client;
@@ -39,14 +39,14 @@ namespace EDefterLib.Service
                 return false;
             }
 
-            IEnumerable<NEdefter> kbdLedgerRows = kLedgers.Where(t => t.Tip == (int)Constants.DefterTipiEnum.KBD);
+            IEnumerable<NEdefter> kbdLedgerRows = kLedgers.Where(t => t.Tip == (int)DefterTypeEnum.BuyukDefter);
 
             if (!kbdLedgerRows.Any())
             {
                 return false;
             }
 
-            IEnumerable<NEdefter> codLedgerRows = kLedgers.Where(t => t.Tip == (int)Constants.DefterTipiEnum.COD);
+            IEnumerable<NEdefter> codLedgerRows = kLedgers.Where(t => t.Tip == (int)DefterTypeEnum.DefterRaporBerat);
             if (!codLedgerRows.Any())
             {
                 return false;
@@ -410,13 +410,13 @@ namespace EDefterLib.Service
                 string nameFileWE2 = Path.GetFileNameWithoutExtension(defter.BeratDosyaAdi);
                 // Approved receipts get a "GIB-" prefix so the plain-named zip built further down
                 // does not overwrite them.
-                string zipFileName2 = string.Format(@"{0}\{1}.zip", path, defter.Durum == (int)Constants.DefterDurumuEnum.Onaylanmis ? $"GIB-{nameFileWE2}" : nameFileWE2);
+                string zipFileName2 = string.Format(@"{0}\{1}.zip", path, defter.Durum == (int)DurumEnum.Approved ? $"GIB-{nameFileWE2}" : nameFileWE2);
                 // Unapproved non-COD rows: KBD rows in an allowed period are written as their
                 // stored bytes, all other rows are rebuilt from the extracted receipt XMLs.
-                if (defter.Tip != (int)Constants.DefterTipiEnum.COD && defter.Durum != (int)Constants.DefterDurumuEnum.Onaylanmis)
+                if (defter.Tip != (int)DefterTypeEnum.DefterRaporBerat && defter.Durum != (int)DurumEnum.Approved)
                 {
                     if (CheckConcurrentOnlyBuyukDefterBeratDate(defter.AyKodu, defter.YilKodu, out _)
-                        && defter.Tip == (int)Constants.DefterTipiEnum.KBD)
+                        && defter.Tip == (int)DefterTypeEnum.BuyukDefter)
                     {
                         System.IO.File.WriteAllBytes(zipFileName, defter.DefterXml);
                         System.IO.File.WriteAllBytes(zipFileName2, defter.BeratXml);
@@ -452,7 +452,7 @@ namespace EDefterLib.Service
                     logs.Add(zipFileName);
                     logs.Add(zipFileName2);
                 }
-                if (defter.Durum == (int)Constants.DefterDurumuEnum.Onaylanmis)
+                if (defter.Durum == (int)DurumEnum.Approved)
                 {
                     var files = ExtractXmls(defter, path);
                     // The plain zip is built only when exactly three XMLs were extracted;
@@ -561,8 +561,8 @@ namespace EDefterLib.Service
             if (defters == null || !defters.Any())
                 throw new Exception("Veritabanından defterler alınamadı.");
 
-            var filteredByType = onlyEnvanter ? defters.Where(x => x.Tip == (int)Constants.DefterTipiEnum.ENV).ToList() :
-                defters.Where(x => x.Tip != (int)Constants.DefterTipiEnum.ENV).ToList();
+            var filteredByType = onlyEnvanter ? defters.Where(x => x.Tip == (int)DefterTypeEnum.EnvanterDefter).ToList() :
+                defters.Where(x => x.Tip != (int)DefterTypeEnum.EnvanterDefter).ToList();
 
             // The company number and the month are taken from all fetched rows, not just the
             // filtered ones.

@@ -38,7 +38,7 @@ namespace EDefterLib.Service
                     throw new SavePathException("Dosyaların kayıt edileceği yol seçilmelidir");
 
                 if (filter.Durum < (int)DurumEnum.ZipFileDownloaded)
-                    UpdateDefterStatus(filter, DurumEnum.ZipFileDownloaded, filter.Tip == (int)DefterType.ONAY);
+                    UpdateDefterStatus(filter, DurumEnum.ZipFileDownloaded, filter.Tip == (int)DefterTypeEnum.DefterRaporBerat);
 
                 var rows = FetchDefterRows(filter);
 
@@ -84,12 +84,12 @@ namespace EDefterLib.Service
                 var schematronValidator = new SchematronValidator();
                 // ENVANTER files use their own schematron and schema rules. Every other ledger
                 // type uses the berat rules.
-                var results = defterTip != (int)DefterType.ENVANTER
+                var results = defterTip != (int)DefterTypeEnum.EnvanterDefter
                     ? schematronValidator.ValidateBerat(xmlBytes, Path.GetFileName(xmlPath))
                     : schematronValidator.ValidateEnvanterBerat(xmlBytes, Path.GetFileName(xmlPath));
 
                 var validator = new SchemaValidator();
-                if (defterTip != (int)DefterType.ENVANTER)
+                if (defterTip != (int)DefterTypeEnum.EnvanterDefter)
                     validator.Validate(xmlBytes);
                 else
                     validator.ValidateEnvanter(xmlBytes);
@@ -272,9 +272,9 @@ namespace EDefterLib.Service
                 // The behavior records the SOAP messages sent and received into inspectedMessages.
                 clientWs.Endpoint.Behaviors.Add(new CapturingEndpointBehavior(inspectedMessages));
 
-                var approvedMasters = defters.Where(t => t.Durum == (int)DurumEnum.FilesSent && t.Tip == (int)DefterType.ONAY && t.MuhurlemeTip == (int)SealType.Ebook)
+                var approvedMasters = defters.Where(t => t.Durum == (int)DurumEnum.FileSend && t.Tip == (int)DefterTypeEnum.DefterRaporBerat && t.MuhurlemeTip == (int)SignLedgerTypeEnum.MukellefMusavir)
                     .OrderBy(t => t.YilKodu).ThenBy(t => t.AyKodu);
-                var approvalLedgers = defters.Where(t => t.Durum == (int)DurumEnum.FilesSent && t.Tip != (int)DefterType.ONAY && t.MuhurlemeTip == (int)SealType.Ebook)
+                var approvalLedgers = defters.Where(t => t.Durum == (int)DurumEnum.FileSend && t.Tip != (int)DefterTypeEnum.DefterRaporBerat && t.MuhurlemeTip == (int)SignLedgerTypeEnum.MukellefMusavir)
                     .OrderBy(t => t.YilKodu).ThenBy(t => t.AyKodu);
 
                 // Within this list, status checks run on ledger rows before approval rows.
@@ -284,9 +284,9 @@ namespace EDefterLib.Service
                 {
                     defterRowsEbook.AddRange(beratsEbook);
                 }
-                var approvedMastersToSend = defters.Where(t => (t.Durum == (int)DurumEnum.Created || t.Durum == (int)DurumEnum.ZipFileDownloaded) && t.Tip == (int)DefterType.ONAY && t.MuhurlemeTip == (int)SealType.Ebook)
+                var approvedMastersToSend = defters.Where(t => (t.Durum == (int)DurumEnum.FileCreated || t.Durum == (int)DurumEnum.ZipFileDownloaded) && t.Tip == (int)DefterTypeEnum.DefterRaporBerat && t.MuhurlemeTip == (int)SignLedgerTypeEnum.MukellefMusavir)
                     .OrderBy(t => t.YilKodu).ThenBy(t => t.AyKodu);
-                var approvalLedgersToSend = defters.Where(t => (t.Durum == (int)DurumEnum.Created || t.Durum == (int)DurumEnum.ZipFileDownloaded) && t.Tip != (int)DefterType.ONAY && t.MuhurlemeTip == (int)SealType.Ebook)
+                var approvalLedgersToSend = defters.Where(t => (t.Durum == (int)DurumEnum.FileCreated || t.Durum == (int)DurumEnum.ZipFileDownloaded) && t.Tip != (int)DefterTypeEnum.DefterRaporBerat && t.MuhurlemeTip == (int)SignLedgerTypeEnum.MukellefMusavir)
                     .OrderBy(t => t.YilKodu).ThenBy(t => t.AyKodu).ThenBy(t=> t.Part);
 
                 // Ledger rows come first and approval rows after them, each set sorted by year,
@@ -323,9 +323,9 @@ namespace EDefterLib.Service
                 }
 
                 // Rows sealed by the cloud sealing service
-                approvedMasters = defters.Where(t => t.Durum == (int)DurumEnum.FilesSent && t.Tip == (int)DefterType.ONAY && t.MuhurlemeTip == (int)SealType.Other && !string.IsNullOrEmpty(t.MuhurDocumentId))
+                approvedMasters = defters.Where(t => t.Durum == (int)DurumEnum.FileSend && t.Tip == (int)DefterTypeEnum.DefterRaporBerat && t.MuhurlemeTip == (int)SignLedgerTypeEnum.JalriLioIntegrator && !string.IsNullOrEmpty(t.MuhurDocumentId))
                     .OrderBy(t => t.YilKodu).ThenBy(t => t.AyKodu);
-                approvalLedgers = defters.Where(t => t.Durum == (int)DurumEnum.FilesSent && t.Tip != (int)DefterType.ONAY && t.MuhurlemeTip == (int)SealType.Other && !string.IsNullOrEmpty(t.MuhurDocumentId))
+                approvalLedgers = defters.Where(t => t.Durum == (int)DurumEnum.FileSend && t.Tip != (int)DefterTypeEnum.DefterRaporBerat && t.MuhurlemeTip == (int)SignLedgerTypeEnum.JalriLioIntegrator && !string.IsNullOrEmpty(t.MuhurDocumentId))
                     .OrderBy(t => t.YilKodu).ThenBy(t => t.AyKodu);
 
                 var sentDysRows = approvalLedgers.ToList();
@@ -335,9 +335,9 @@ namespace EDefterLib.Service
                     sentDysRows.AddRange(sentDysBerats);
                 }
 
-                approvedMastersToSend = defters.Where(t => (t.Durum == (int)DurumEnum.Created || t.Durum == (int)DurumEnum.ZipFileDownloaded) && t.Tip == (int)DefterType.ONAY && t.MuhurlemeTip == (int)SealType.Other)
+                approvedMastersToSend = defters.Where(t => (t.Durum == (int)DurumEnum.FileCreated || t.Durum == (int)DurumEnum.ZipFileDownloaded) && t.Tip == (int)DefterTypeEnum.DefterRaporBerat && t.MuhurlemeTip == (int)SignLedgerTypeEnum.JalriLioIntegrator)
                     .OrderBy(t => t.YilKodu).ThenBy(t => t.AyKodu);
-                approvalLedgersToSend = defters.Where(t => (t.Durum == (int)DurumEnum.Created || t.Durum == (int)DurumEnum.ZipFileDownloaded) && t.Tip != (int)DefterType.ONAY && t.MuhurlemeTip == (int)SealType.Other)
+                approvalLedgersToSend = defters.Where(t => (t.Durum == (int)DurumEnum.FileCreated || t.Durum == (int)DurumEnum.ZipFileDownloaded) && t.Tip != (int)DefterTypeEnum.DefterRaporBerat && t.MuhurlemeTip == (int)SignLedgerTypeEnum.JalriLioIntegrator)
                     .OrderBy(t => t.YilKodu).ThenBy(t => t.AyKodu).ThenBy(t => t.Part);
 
                 var dysRowsToSend = approvalLedgersToSend.ToList();
@@ -366,7 +366,7 @@ namespace EDefterLib.Service
                     {
                         // Approval rows are skipped when status is written back. Only the ledger
                         // rows of the document get the status text and the mapped Durum.
-                        if (row.Tip == (int)DefterType.ONAY)
+                        if (row.Tip == (int)DefterTypeEnum.DefterRaporBerat)
                             continue;
 
                         // Blank status messages are dropped. If PackageStatusMessages is null, the
@@ -411,8 +411,8 @@ namespace EDefterLib.Service
                     // Everything except ENVANTER, approval rows included, goes into the YEVMIYE
                     // upload. ENVANTER rows are sent alone in a second upload, so one group can
                     // make up to two uploads.
-                    var ledgerRowsInGroup = groupRows.Where(x => x.Tip != (int)DefterType.ENVANTER).ToList();
-                    var bookRowsInGroup = groupRows.Where(x => x.Tip == (int)DefterType.ENVANTER).ToList();
+                    var ledgerRowsInGroup = groupRows.Where(x => x.Tip != (int)DefterTypeEnum.EnvanterDefter).ToList();
+                    var bookRowsInGroup = groupRows.Where(x => x.Tip == (int)DefterTypeEnum.EnvanterDefter).ToList();
 
                     // ===== 1. gönder: Berat, Yevmiye, Kebir =====
                     if (ledgerRowsInGroup.Any())        {

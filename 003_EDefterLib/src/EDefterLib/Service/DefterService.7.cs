@@ -16,7 +16,6 @@ using EDefterLib.db;
 using EDefterLib.Entity;
 using EDefterLib.EDefterWs;
 using EDefterLib.Exceptions;
-using EDefterLib.Interface;
 using EDefterLib.utils;
 using EDefterLib.utils.xmlSigner;
 using EFaturaContracts;
@@ -171,7 +170,7 @@ namespace EDefterLib.Service
         {
             try
             {
-	            if (!ConnectionParams.UseLedgerReport && sendFile.Tip == (int)Enums.DefterBaslikTip.KebirDefter) return;
+	            if (!ConnectionParams.UseLedgerReport && sendFile.Tip == (int)Enums.DefterTypeEnum.BuyukDefter) return;
                 var durum = fClient.getBatchStatus(Path.GetFileNameWithoutExtension(sendFile.BeratDosyaAdi));
                 if (durum.durumKodu == 0)
                 {
@@ -180,7 +179,7 @@ namespace EDefterLib.Service
                         var retVal = fClient.receiveDocumentFile(Path.GetFileNameWithoutExtension(sendFile.BeratDosyaAdi));
                         var tempPath = ExtractZip(retVal.binaryData);
                         var schematronValidator = new SchematronValidator();
-                        var results = sendFile.Tip != (int)Enums.DefterBaslikTip.EnvanterDefteri
+                        var results = sendFile.Tip != (int)Enums.DefterTypeEnum.EnvanterDefter
                             ? schematronValidator.ValidateBerat(File.ReadAllBytes(tempPath), Path.GetFileName(tempPath))
                             : schematronValidator.ValidateEnvanterBerat(File.ReadAllBytes(tempPath), Path.GetFileName(tempPath));
                         if (results.Any()) throw new ValidationException { ValidationResults = new SchValidationResults { ApprovalFilePath = tempPath, ApprovalValidationResults = results, ApprovalFileName = Path.GetFileName(tempPath) } };
@@ -245,14 +244,14 @@ namespace EDefterLib.Service
         {
             try
             {
-	            if (!ConnectionParams.UseLedgerReport && sendFile.Tip == (int)Enums.DefterBaslikTip.KebirDefter) return;
+	            if (!ConnectionParams.UseLedgerReport && sendFile.Tip == (int)Enums.DefterTypeEnum.BuyukDefter) return;
                 _repo.FetchDefterBeratRow(sendFile);
                 if (sendFile.BeratXml == null) return;
                 
                 byte[] rar;
-                if (sendFile.Tip != (int)Enums.DefterBaslikTip.KebirDefter)
+                if (sendFile.Tip != (int)Enums.DefterTypeEnum.BuyukDefter)
                 {
-                    if (CheckConcurrentOnlyBuyukDefterBeratDate(sendFile.AyKodu, sendFile.YilKodu, out _) && sendFile.Tip == (int)Enums.DefterBaslikTip.YevmiyeDefteri)
+                    if (CheckConcurrentOnlyBuyukDefterBeratDate(sendFile.AyKodu, sendFile.YilKodu, out _) && sendFile.Tip == (int)Enums.DefterTypeEnum.YevmiyeDefter)
                     {
                         rar = sendFile.BeratXml;
                     }

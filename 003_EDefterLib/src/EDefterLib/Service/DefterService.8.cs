@@ -6,7 +6,6 @@ using EDefterLib.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EDefterLib.LoggingModel;
 
 namespace EDefterLib.Service
 {
@@ -61,7 +60,7 @@ namespace EDefterLib.Service
                         {
                             YilKodu = ledger.YearCode.ToInt(),
                             AyKodu = ledger.MonthCode.ToInt(),
-                            Sirket = ConnectionParams.DbType == DbTypeEnum.SqlServer
+                            Sirket = ConnectionParams.DbType == DbTypeEnum.Sql
                             ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                             IsletmeKodu = ConnectionParams.IsletmeKodu,
                             SubeKodu = ConnectionParams.SubeKodu
@@ -397,7 +396,7 @@ namespace EDefterLib.Service
                         {
                             YilKodu = ledger.YearCode.ToInt(),
                             AyKodu = ledger.MonthCode.ToInt(),
-                            Sirket = ConnectionParams.DbType == DbTypeEnum.SqlServer
+                            Sirket = ConnectionParams.DbType == DbTypeEnum.Sql
                             ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                             IsletmeKodu = ConnectionParams.IsletmeKodu,
                             SubeKodu = ConnectionParams.SubeKodu

@@ -4,7 +4,6 @@ using Dorlevel.Framework.Service.Client;
 using Dorlevel.Framework.SsoService.SsoContracts.DTO;
 using Dorlevel.Framework.SsoService.SsoContracts.Enums;
 using Dorlevel.Framework.SsoService.SsoContracts.Interfaces;
-using Dorlevel.Framework.SsoService.SsoContracts.Request;
 using Dorlevel.Framework.SsoService.SsoContracts.Response;
 using Dorlevel.Framework.Utils.Extensions;
 using System;

@@ -58,7 +58,7 @@ namespace EDefterLib.utils
         public static List<ComboItem> GetDefterSignTypes() {
             return new List<ComboItem> {
                         new ComboItem{Description = Enums.SignLedgerTypeEnum.MukellefMusavir.ValueToString(), Value= ((int)Enums.SignLedgerTypeEnum.MukellefMusavir).ToString()},
-                        new ComboItem{Description = Enums.SignLedgerTypeEnum.ELogoIntegrator.ValueToString(), Value= ((int)Enums.SignLedgerTypeEnum.ELogoIntegrator).ToString()},
+                        new ComboItem{Description = Enums.SignLedgerTypeEnum.JalriLioIntegrator.ValueToString(), Value= ((int)Enums.SignLedgerTypeEnum.JalriLioIntegrator).ToString()},
                     };
         }
 
@@ -92,7 +92,7 @@ namespace EDefterLib.utils
                 case 1:
                     return SignLedgerTypeEnum.MukellefMusavir;
                 case 2:
-                    return SignLedgerTypeEnum.ELogoIntegrator;
+                    return SignLedgerTypeEnum.JalriLioIntegrator;
                 default:
                     return SignLedgerTypeEnum.MukellefMusavir;
             }
