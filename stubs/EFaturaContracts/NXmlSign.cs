@@ -49,7 +49,8 @@ namespace EFaturaContracts
             doc.Load(_xmlPath);
 
             var id = Guid.NewGuid().ToString("N");
-            var signedXml = new SignedXml(doc) { SigningKey = key };
+            var qualifyingProperties = QualifyingProperties(doc, cert, id);
+            var signedXml = new XadesSignedXml(doc, (XmlElement)qualifyingProperties.FirstChild) { SigningKey = key };
             signedXml.Signature.Id = "Signature_" + id;
             signedXml.SignedInfo.CanonicalizationMethod = SignedXml.XmlDsigExcC14NTransformUrl;
             signedXml.SignedInfo.SignatureMethod = "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256";
@@ -63,7 +64,7 @@ namespace EFaturaContracts
             propsRef.AddTransform(new XmlDsigExcC14NTransform());
             signedXml.AddReference(propsRef);
 
-            signedXml.AddObject(new DataObject { Data = QualifyingProperties(doc, cert, id).SelectNodes(".") });
+            signedXml.AddObject(new DataObject { Data = qualifyingProperties.SelectNodes(".") });
 
             var keyInfo = new KeyInfo();
             keyInfo.AddClause(new KeyInfoX509Data(cert));
@@ -107,7 +108,7 @@ namespace EFaturaContracts
                 certDigest.AppendChild(Ds("DigestValue", Convert.ToBase64String(sha.ComputeHash(cert.RawData))));
             var issuerSerial = Xades("IssuerSerial");
             issuerSerial.AppendChild(Ds("X509IssuerName", cert.Issuer));
-            issuerSerial.AppendChild(Ds("X509SerialNumber", new System.Numerics.BigInteger(ReverseBytes(cert.GetSerialNumber())).ToString()));
+            issuerSerial.AppendChild(Ds("X509SerialNumber", new System.Numerics.BigInteger(UnsignedLittleEndian(cert.GetSerialNumber())).ToString()));
             var certElement = Xades("Cert");
             certElement.AppendChild(certDigest);
             certElement.AppendChild(issuerSerial);
@@ -121,12 +122,29 @@ namespace EFaturaContracts
             return qualifying;
         }
 
-        // GetSerialNumber is little-endian; BigInteger wants little-endian with a sign byte.
-        private static byte[] ReverseBytes(byte[] serial)
+        // GetSerialNumber is little-endian, as BigInteger wants it; a zero byte on top keeps the number positive.
+        private static byte[] UnsignedLittleEndian(byte[] serial)
         {
             var bytes = new byte[serial.Length + 1];
             Array.Copy(serial, bytes, serial.Length);
             return bytes;
+        }
+
+        /// <summary>Finds the SignedProperties, which are not yet in the document while the signature is computed.</summary>
+        private class XadesSignedXml : SignedXml
+        {
+            private readonly XmlElement _signedProperties;
+
+            public XadesSignedXml(XmlDocument document, XmlElement signedProperties) : base(document)
+            {
+                _signedProperties = signedProperties;
+            }
+
+            public override XmlElement GetIdElement(XmlDocument document, string idValue)
+            {
+                return base.GetIdElement(document, idValue)
+                       ?? (_signedProperties.GetAttribute("Id") == idValue ? _signedProperties : null);
+            }
         }
     }
 }
