@@ -2,10 +2,9 @@ using System;
 
 namespace EDefterLib.Client.Models.Response
 {
-    /// <summary>The event data of RestHandler: the outcome of one REST call.</summary>
+    /// <summary>The event data of RestHandler, which nothing raises yet.</summary>
     [System.Runtime.InteropServices.ComVisible(false)]
     public class RestEventArgs : EventArgs
     {
-        public RestServiceCallResult Result { get; set; }
     }
 }
