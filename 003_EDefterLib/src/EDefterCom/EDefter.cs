@@ -29,7 +29,7 @@ namespace EDefterCom
             ConnectionParams.DatabaseName = connectionParams.DatabaseName;
             // Any DatabaseType other than exactly "MSSQL", including null or a different case,
             // selects Oracle.
-            ConnectionParams.DbType = connectionParams.DatabaseType == "MSSQL" ? DbTypeEnum.Mssql : DbTypeEnum.Oracle;
+            ConnectionParams.DbType = connectionParams.DatabaseType == "MSSQL" ? DbTypeEnum.Sql : DbTypeEnum.Oracle;
             ConnectionParams.HostName = connectionParams.HostName;
             ConnectionParams.Password = connectionParams.Password;
             ConnectionParams.UserName = connectionParams.UserName;

@@ -43,7 +43,7 @@ namespace EDefterForms
                 MessageBox.Show(Resources.PleaseSelectApprovalAccountDetailInfo, Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             else
             {
-                AccountDetailType = radioDetail.Checked ? AccountDetailType.Detail : AccountDetailType.WithoutDetail;
+                AccountDetailType = radioDetail.Checked ? AccountDetailType.WithDetail : AccountDetailType.WithoutDetail;
                 DialogResult = DialogResult.OK;
                 Close();
             }

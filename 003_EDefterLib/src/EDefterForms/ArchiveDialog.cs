@@ -97,7 +97,7 @@ namespace EDefterForms
             {
                 YilKodu = yilCmb.SelectedValue.ToInt(),
                 AyKodu = ayCmb.SelectedValue.ToInt(),
-                Sirket = ConnectionParams.DbType == DbTypeEnum.Mssql
+                Sirket = ConnectionParams.DbType == DbTypeEnum.Sql
                         ? ConnectionParams.DatabaseName
                         : ConnectionParams.UserName,
                 IsletmeKodu = ConnectionParams.IsletmeKodu,
@@ -161,7 +161,7 @@ namespace EDefterForms
                         {
                             YilKodu = yilCmb.SelectedValue.ToInt(),
                             AyKodu = ayCmb.SelectedValue.ToInt(),
-                            Sirket = ConnectionParams.DbType == DbTypeEnum.Mssql
+                            Sirket = ConnectionParams.DbType == DbTypeEnum.Sql
                                      ? ConnectionParams.DatabaseName
                                      : ConnectionParams.UserName,
                             IsletmeKodu = ConnectionParams.IsletmeKodu,

@@ -130,7 +130,7 @@ namespace EDefterForms
                             }
                             // Only these statuses have stored ledger files, so only they need
                             // confirmation and deletion; other statuses just remove the row.
-                            if (partDate.PartStatus == PartStatusEnum.Ok || partDate.PartStatus == PartStatusEnum.ZipFileDownloaded)
+                            if (partDate.PartStatus == PartStatusEnum.FileCreated || partDate.PartStatus == PartStatusEnum.ZipFileDownloaded)
                             {
                                 if (MessageBox.Show(string.Format(Properties.Resources.AreYouSureDeleteInterval, partDate.PartStatus.ValueToString()), Properties.Resources.Warning, MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.OK)
                                 {

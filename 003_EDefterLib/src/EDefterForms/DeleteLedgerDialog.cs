@@ -59,7 +59,7 @@ namespace EDefterForms
             {
                 YilKodu = yilCmb.SelectedValue.ToInt(),
                 AyKodu = ayCmb.SelectedValue.ToInt(),
-                Sirket = (int)ConnectionParams.DbType == (int)DbTypeEnum.MSSql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
+                Sirket = ConnectionParams.DbType == DbTypeEnum.Sql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                 IsletmeKodu = ConnectionParams.IsletmeKodu,
                 SubeKodu = ConnectionParams.SubeKodu
             };
@@ -100,11 +100,11 @@ namespace EDefterForms
             }
             // Only the first approved ledger is queried, and only when its sealing type is
             // Donglesiz. Other approved ledgers go on to deletion without a query.
-            var queriedDefter = existingDefters.Where(t => t.Durum == (int)DurumEnum.Onaylandi);
+            var queriedDefter = existingDefters.Where(t => t.Durum == (int)DurumEnum.Approved);
             if (queriedDefter.Any())
             {
                 var selectedDefter = queriedDefter.First();
-                if (selectedDefter.MuhurlemeTip == (int)MuhurlemeTipEnum.Donglesiz)
+                if (selectedDefter.MuhurlemeTip == (int)SignLedgerTypeEnum.JalriLioIntegrator)
                 {
                     // The query writes its result into selectedDefter itself
                     // (ServisDurumKodu/ServisDurumAck); the callback does nothing. Any exception
@@ -142,7 +142,7 @@ namespace EDefterForms
                     {
                         YilKodu = yil,
                         AyKodu = ay,
-                        Sirket = (int)ConnectionParams.DbType == (int)DbTypeEnum.MSSql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
+                        Sirket = ConnectionParams.DbType == DbTypeEnum.Sql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                         IsletmeKodu = ConnectionParams.IsletmeKodu,
                         SubeKodu = ConnectionParams.SubeKodu
                     };
@@ -320,8 +320,8 @@ namespace EDefterForms
             {
                 YilKodu = yil,
                 AyKodu = -1,
-                Tip = DefterTipiEnum.YevmiyeDefteri.ToInt(),
-                Sirket = (int)ConnectionParams.DbType == (int)DbTypeEnum.MSSql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
+                Tip = (int)DefterTypeEnum.YevmiyeDefter,
+                Sirket = ConnectionParams.DbType == DbTypeEnum.Sql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                 IsletmeKodu = ConnectionParams.IsletmeKodu,
                 SubeKodu = ConnectionParams.SubeKodu
             };

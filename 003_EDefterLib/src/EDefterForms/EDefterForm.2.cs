@@ -4,12 +4,9 @@ using System.Linq;
 using System.Windows.Forms;
 using EDefterLib.db;
 using EDefterLib.Entity;
-using EDefterLib.protocol;
 using EDefterLib.utils;
-using EDefterLib.xml;
 using Dorlevel.Framework.SsoService.SsoContracts.Enums;
 using Dorlevel.Framework.SsoService.SsoContracts.Response;
-using EDefterLib.db.PGSQL;
 using EDefterLib.DataModel;
 using EDefterLib.Service;
 using Dorlevel.Framework.Service.Client;
@@ -17,8 +14,6 @@ using Dorlevel.Framework.SsoService.SsoContracts.Interfaces;
 using EDefterLib;
 using EDefterLib.Enums;
 using EDefterLib.Exceptions;
-using EDefterLib.Service.Model;
-using EDefterForms.Helpers;
 
 namespace EDefterForms
 {
@@ -268,7 +263,7 @@ namespace EDefterForms
 
             if (signType == 1)
             {
-                var response = Service.QueryElogoIfCanUseKeepingEbookService(string.IsNullOrEmpty(bformMas.TCKIMLIK) ? bformMas.IDENTIFIER : bformMas.TCKIMLIK);
+                var response = Service.QueryJalrilioIfCanUseKeepingEbookService(string.IsNullOrEmpty(bformMas.TCKIMLIK) ? bformMas.IDENTIFIER : bformMas.TCKIMLIK);
 
                 if (response.ResultCode == ResultCodes.Error)
                 {

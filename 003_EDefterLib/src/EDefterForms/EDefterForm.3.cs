@@ -51,7 +51,7 @@ namespace EDefterForms
                     {
                         YilKodu = SelectedYear,
                         AyKodu = SelectedMonth,
-                        Sirket = ConnectionParams.DbType == EDefterLib.Enums.DbType.MsSql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
+                        Sirket = ConnectionParams.DbType == EDefterLib.Enums.DbTypeEnum.Sql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                         IsletmeKodu = ConnectionParams.IsletmeKodu,
                         SubeKodu = ConnectionParams.SubeKodu
                     });

@@ -52,10 +52,10 @@ namespace EDefterForms
             row.Selected = true;
             // Uploading an approval file is allowed only once the zip has been downloaded, and
             // never for integrator-signed ledgers.
-            contextMenuStrip.Items.Find("uploadDefterOnay", true)[0].Enabled = ((NEdefter)row.DataBoundItem).Durum == ((int)DurumEnum.ZipFileDownloaded)&&((NEdefter)row.DataBoundItem).MuhurlemeTip!=(int)SignLedgerTypeEnum.ELogoIntegrator;
+            contextMenuStrip.Items.Find("uploadDefterOnay", true)[0].Enabled = ((NEdefter)row.DataBoundItem).Durum == ((int)DurumEnum.ZipFileDownloaded)&&((NEdefter)row.DataBoundItem).MuhurlemeTip!=(int)SignLedgerTypeEnum.JalriLioIntegrator;
             // Download is enabled for Approved integrator ledgers (the negated OR reduces to Durum
-            // == Approved AND type == ELogoIntegrator), and always for MukellefMusavir ledgers.
-            contextMenuStrip.Items.Find("downloadDefterZip", true)[0].Enabled = !(((NEdefter)row.DataBoundItem).Durum != ((int)DurumEnum.Approved)||((NEdefter)row.DataBoundItem).MuhurlemeTip != (int)SignLedgerTypeEnum.ELogoIntegrator)||((NEdefter)row.DataBoundItem).MuhurlemeTip == (int)SignLedgerTypeEnum.MukellefMusavir;
+            // == Approved AND type == JalriLioIntegrator), and always for MukellefMusavir ledgers.
+            contextMenuStrip.Items.Find("downloadDefterZip", true)[0].Enabled = !(((NEdefter)row.DataBoundItem).Durum != ((int)DurumEnum.Approved)||((NEdefter)row.DataBoundItem).MuhurlemeTip != (int)SignLedgerTypeEnum.JalriLioIntegrator)||((NEdefter)row.DataBoundItem).MuhurlemeTip == (int)SignLedgerTypeEnum.MukellefMusavir;
             contextMenuStrip.Show(edefterGridView, new Point(e.X, e.Y));
 
         }
@@ -155,9 +155,9 @@ namespace EDefterForms
                 SignTypeCmb.DisplayMember = "Description";
                 SignTypeCmb.ValueMember = "Value";
                 SignTypeCmb.SelectedValue = ((int)Combo.GetSignLedgerTypeEnumByBFormMuhurTip(bFormMasEntity.EDEFTERMUHURLEMETIP)).ToString();
-                // The sign type can be changed only when the stored seal type is MaliMuhur;
+                // The sign type can be changed only when the stored seal type is 0 (ask on creation);
                 // otherwise it stays fixed to the mapped value.
-                SignTypeCmb.Enabled = bFormMasEntity.EDEFTERMUHURLEMETIP == (int)YetkiTipEnum.MaliMuhur;
+                SignTypeCmb.Enabled = bFormMasEntity.EDEFTERMUHURLEMETIP == 0;
 
             }
 
@@ -186,7 +186,7 @@ namespace EDefterForms
                 YilKodu = cmbYilFilter.SelectedValue.ToInt(),
                 AyKodu = cmbAyFilter.SelectedValue.ToInt(),
                 Tip = cmbTipFilter.SelectedValue.ToInt(),
-                Sirket = ((LocationSupport)ConnectionParams.DbType) == LocationSupport.LocalOnly
+                Sirket = ConnectionParams.DbType == DbTypeEnum.Sql
                     ? ConnectionParams.DatabaseName
                     : ConnectionParams.UserName,
                 IsletmeKodu = ConnectionParams.IsletmeKodu,
@@ -401,7 +401,7 @@ namespace EDefterForms
         {
             var defter = (NEdefter)edefterGridView.SelectedRows[0].DataBoundItem;
             //Berat 
-            if (defter.Tip == (int)TipEnum.Berat)
+            if (defter.Tip == (int)DefterTypeEnum.DefterRaporBerat)
                 return;
             openFileDialogOnay.InitialDirectory = Service.GetSavePath();
             if (openFileDialogOnay.ShowDialog() != DialogResult.OK)
@@ -446,9 +446,9 @@ namespace EDefterForms
             try
             {
 
-                // Ledgers already Approved, or already marked as sendable (report or ledger), skip
+                // Ledgers already Approved skip
                 // the total checks and go straight to the download.
-                if (defter.Durum != (int)DurumEnum.Approved && defter.Durum != (int)DurumEnum.DefterRaporCanSendToService && defter.Durum != (int)DurumEnum.LedgerCanSendToService)
+                if (defter.Durum != (int)DurumEnum.Approved)
                 {
                     var checkResult = false;
 

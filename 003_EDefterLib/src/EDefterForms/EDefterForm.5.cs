@@ -44,7 +44,7 @@ namespace EDefterForms
                 }
                 else
                 {
-                    this.ShowThreadExceptionDialog(e.Error);
+                    ShowThreadExceptionDialog(e.Error);
                 }
             }
         }
@@ -336,7 +336,7 @@ namespace EDefterForms
             try
             {
                 DefterData fiscalDate = Service.GetBFormMas();
-                IList<NEdefter> createdList = Service.GetCreatedDeftersInFiscal(new NEdefter { YilKodu = SelectedYear, AyKodu = -1, Tip = -1, Sirket = EDefterLib.db.ConnectionParams.DbType == EDefterLib.Enums.DbType.MSSql ? EDefterLib.db.ConnectionParams.DatabaseName : EDefterLib.db.ConnectionParams.UserName, IsletmeKodu = EDefterLib.db.ConnectionParams.IsletmeKodu, SubeKodu = EDefterLib.db.ConnectionParams.SubeKodu },
+                IList<NEdefter> createdList = Service.GetCreatedDeftersInFiscal(new NEdefter { YilKodu = SelectedYear, AyKodu = -1, Tip = -1, Sirket = EDefterLib.db.ConnectionParams.DbType == EDefterLib.Enums.DbTypeEnum.Sql ? EDefterLib.db.ConnectionParams.DatabaseName : EDefterLib.db.ConnectionParams.UserName, IsletmeKodu = EDefterLib.db.ConnectionParams.IsletmeKodu, SubeKodu = EDefterLib.db.ConnectionParams.SubeKodu },
                     fiscalDate.FISCALYEARSTART.Year, fiscalDate.FISCALYEAREND.Year, fiscalDate.FISCALYEARSTART.Month, fiscalDate.FISCALYEAREND.Month);
 
                 if (!createdList.Any())
@@ -411,7 +411,7 @@ namespace EDefterForms
                     AyKodu = SelectedMonth,
                     YilKodu = SelectedYear,
                     IsletmeKodu = EDefterLib.db.ConnectionParams.IsletmeKodu,
-                    Sirket = EDefterLib.db.ConnectionParams.DbType == EDefterLib.Enums.DbType.MSSql ? EDefterLib.db.ConnectionParams.DatabaseName : EDefterLib.db.ConnectionParams.UserName,
+                    Sirket = EDefterLib.db.ConnectionParams.DbType == EDefterLib.Enums.DbTypeEnum.Sql ? EDefterLib.db.ConnectionParams.DatabaseName : EDefterLib.db.ConnectionParams.UserName,
                     LogType = EDefterLib.Enums.LogTypeEnum.Error,
                     SubeKodu = EDefterLib.db.ConnectionParams.SubeKodu
                 });

@@ -11,7 +11,6 @@ using EDefterLib.Enums;
 using EDefterLib.Service;
 using EDefterLib.db;
 using EDefterLib.utils;
-using EDefterLib.Validators;
 using Dorlevel.Framework.SsoService.SsoContracts.Enums;
 using Dorlevel.Framework.SsoService.SsoContracts.Response;
 using AccountDetailType = EDefterLib.Enums.AccountDetailType;
@@ -41,7 +40,7 @@ namespace EDefterForms
             {
                 YilKodu = yil.Value.ToInt(),
                 AyKodu = ayCmb.SelectedValue.ToInt(),
-                Sirket = ConnectionParams.DbType == DatabaseTypeEnum.MSSQL ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
+                Sirket = ConnectionParams.DbType == DbTypeEnum.Sql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                 IsletmeKodu = ConnectionParams.IsletmeKodu,
                 SubeKodu = ConnectionParams.SubeKodu,
             });
@@ -89,7 +88,7 @@ namespace EDefterForms
                     {
                         YilKodu = yil.Value.ToInt(),
                         AyKodu = ayCmb.SelectedValue.ToInt(),
-                        Sirket = ConnectionParams.DbType == DatabaseTypeEnum.MSSQL ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
+                        Sirket = ConnectionParams.DbType == DbTypeEnum.Sql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                         IsletmeKodu = ConnectionParams.IsletmeKodu,
                         SubeKodu = ConnectionParams.SubeKodu,
                     });
@@ -258,7 +257,7 @@ namespace EDefterForms
                 // signature, which is checked by the service authorization query further down
                 // instead.
                 var signatureType = SignTypeCmb.SelectedValue.ToInt();
-                if (signatureType != SignatureTypeEnum.ElectronicSignature.ValueToInt())
+                if (signatureType != (int)SignLedgerTypeEnum.JalriLioIntegrator)
                 {
                     DateTime certificateExpireDate;
                     // A false result means the certificate has expired or is close to expiry. Only
@@ -279,9 +278,9 @@ namespace EDefterForms
                 // the build is abandoned without a message here.
                 if (ConnectionParams.AccountDetailType == AccountDetailType.NotSet) return;
 
-                if (signatureType == SignatureTypeEnum.ElectronicSignature.ValueToInt())
+                if (signatureType == (int)SignLedgerTypeEnum.JalriLioIntegrator)
                 {
-                    var authorizationResult = Service.QueryElogoIfCanUseKeepingEbookService(string.IsNullOrEmpty(bformMas.TCKIMLIK) ? bformMas.IDENTIFIER : bformMas.TCKIMLIK);
+                    var authorizationResult = Service.QueryJalrilioIfCanUseKeepingEbookService(string.IsNullOrEmpty(bformMas.TCKIMLIK) ? bformMas.IDENTIFIER : bformMas.TCKIMLIK);
                     if (authorizationResult.ResultCode == ResultCodes.Error)
                     {
                         MessageBox.Show(authorizationResult.ResultMessage, Res.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -352,7 +351,7 @@ namespace EDefterForms
                             var content = File.ReadAllBytes(beratFiles.First());
                             // Inventory approval files use the inventory schema and rules; every
                             // other type uses the general approval checks.
-                            if (defter.Tip != TypeEnum.EnvanterDefterBeratDosyasi.ValueToInt())
+                            if (defter.Tip != (int)DefterTypeEnum.EnvanterDefter)
                                 schemaValidator.Validate(content);
                             else
                                 schemaValidator.ValidateEnvanter(content);
@@ -360,7 +359,7 @@ namespace EDefterForms
                             // The schema validator collects results across calls, so they are
                             // cleared after each copy to keep the next file's results separate.
                             schemaValidator.Results.Clear();
-                            approvalResults.AddRange(defter.Tip != TypeEnum.EnvanterDefterBeratDosyasi.ValueToInt()
+                            approvalResults.AddRange(defter.Tip != (int)DefterTypeEnum.EnvanterDefter
                                 ? schValidator.ValidateBerat(content, Path.GetFileName(beratFiles.First()))
                                 : schValidator.ValidateEnvanterBerat(content, Path.GetFileName(beratFiles.First())));
                             schResults.ApprovalValidationResults = approvalResults;
@@ -439,7 +438,7 @@ namespace EDefterForms
             var cell = edefterGridView.Rows[e.RowIndex].Cells[e.ColumnIndex];
             var sb = new StringBuilder();
 
-            if (tempEdefter.Tip == TypeEnum.KebirDefteri.ValueToInt())
+            if (tempEdefter.Tip == (int)DefterTypeEnum.BuyukDefter)
             {
                 // Amounts always show a dot as the decimal mark, whatever the culture, e.g. 1234,5
                 // becomes "1234.50".
@@ -448,7 +447,7 @@ namespace EDefterForms
             }
             else
             {
-                if (tempEdefter.Tip == TypeEnum.YevmiyeDefteri.ValueToInt())
+                if (tempEdefter.Tip == (int)DefterTypeEnum.YevmiyeDefter)
                 {
                     sb.Append("Son Madde No : ").Append(tempEdefter.LastMaddeNo).Append(Environment.NewLine)
                         .Append("Son Sıra No : ").Append(tempEdefter.LastLineNumber).Append(Environment.NewLine)
@@ -472,8 +471,8 @@ namespace EDefterForms
             {
                 YilKodu = SelectedYear,
                 AyKodu = -1,
-                Tip = useDefterRapor ? (int)type : TypeEnum.YevmiyeDefteri.ValueToInt(),
-                Sirket = ConnectionParams.DbType == DatabaseTypeEnum.MSSQL ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
+                Tip = useDefterRapor ? (int)type : (int)DefterTypeEnum.YevmiyeDefter,
+                Sirket = ConnectionParams.DbType == DbTypeEnum.Sql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                 IsletmeKodu = ConnectionParams.IsletmeKodu,
                 SubeKodu = ConnectionParams.SubeKodu,
             }, defter.FISCALYEARSTART.Year, defter.FISCALYEAREND.Year, defter.FISCALYEARSTART.Month, defter.FISCALYEAREND.Month);

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Collections;
 using System.IO;
 using EDefterLib.utils;
-using ICSharpCode.SharpZipLib.Zip;
 using EDefterLib.db;
 using EDefterLib;
 using System.Globalization;
@@ -13,8 +12,6 @@ using EDefterLib.DataModel;
 using EDefterLib.Service;
 using EDefterLib.Entity;
 using System.Xml.Linq;
-using _Berat.WinPreview;
-using _Berat.Model;
 using EDefterLib.Enums;
 
 namespace EDefterForms
@@ -131,7 +128,7 @@ namespace EDefterForms
                 YilKodu = SelectedYear,
                 AyKodu = -1,
                 Tip = 0,
-                Sirket = (DbType)ConnectionParams.DbType == DbType.ORCL ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
+                Sirket = ConnectionParams.DbType == DbTypeEnum.Sql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                 IsletmeKodu = ConnectionParams.IsletmeKodu,
                 SubeKodu = ConnectionParams.SubeKodu
             }, mas.FISCALYEARSTART.Year, mas.FISCALYEAREND.Year, mas.FISCALYEARSTART.Month, mas.FISCALYEAREND.Month);
@@ -215,7 +212,7 @@ namespace EDefterForms
                 YilKodu = cmbArcYilFilter.SelectedValue.ToInt(),
                 AyKodu = cmbArcAyFilter.SelectedValue.ToInt(),
                 Tip = cmbArcTipFilter.SelectedValue.ToInt(),
-                Sirket = (DbType)ConnectionParams.DbType == DbType.ORCL ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
+                Sirket = ConnectionParams.DbType == DbTypeEnum.Sql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                 IsletmeKodu = ConnectionParams.IsletmeKodu,
                 SubeKodu = ConnectionParams.SubeKodu
             });
@@ -244,7 +241,7 @@ namespace EDefterForms
                 YilKodu = financialYear,
                 AyKodu = -1,
                 Tip = 0,
-                Sirket = (DbType)ConnectionParams.DbType == DbType.ORCL ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
+                Sirket = ConnectionParams.DbType == DbTypeEnum.Sql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                 IsletmeKodu = ConnectionParams.IsletmeKodu,
                 SubeKodu = ConnectionParams.SubeKodu
             }, mas.FISCALYEARSTART.Year, mas.FISCALYEAREND.Year, mas.FISCALYEARSTART.Month, mas.FISCALYEAREND.Month);
@@ -337,8 +334,8 @@ namespace EDefterForms
 
             var data = Service.FetchDefterInfo(Convert.ToInt32(lblIncKeyno.Text));
             var accountTotal = LedgerParser.ParseAccountTotals(data.BeratXml);
-            // Approvals of the General or WithoutDetail kind hold no tax detail to display.
-            if (accountTotal.AccountDetailType == AccountDetailType.General ||
+            // Approvals of the NotSet or WithoutDetail kind hold no tax detail to display.
+            if (accountTotal.AccountDetailType == AccountDetailType.NotSet ||
                 accountTotal.AccountDetailType == AccountDetailType.WithoutDetail)
             {
                 MessageBox.Show(this, "Berat içerisinde vergi detay bilgisi bulunamadı.", Properties.Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -349,13 +346,13 @@ namespace EDefterForms
         }
 
         /// <summary>
-        /// Stores the account detail type for the selected period; for General the user may pick
-        /// another type, and cancelling the dialog keeps General.
+        /// Stores the account detail type for the selected period; for NotSet the user may pick
+        /// another type, and cancelling the dialog keeps NotSet.
         /// </summary>
         private void CheckAccountDetailType(DefterData bformMas)
         {
             ConnectionParams.AccountDetailType = Service.CheckAccountDetailType(SelectedYear, SelectedMonth, bformMas);
-            if (ConnectionParams.AccountDetailType != AccountDetailType.General) return;
+            if (ConnectionParams.AccountDetailType != AccountDetailType.NotSet) return;
             using (ApprovalTypeWarningDialog dlg = new ApprovalTypeWarningDialog() { StartPosition = FormStartPosition.CenterParent })
             {
                 if (dlg.ShowDialog(this) == DialogResult.OK)

@@ -1,21 +1,15 @@
-using EDefterEF.Helpers;
-using EDefterForms.Worker;
 
 using EDefterLib;
 using EDefterLib.db;
 using EDefterLib.DataModel;
 using EDefterLib.Enums;
 using EDefterLib.Exceptions;
-using EDefterLib.Helpers;
-using EDefterLib.JsonModel;
 using EDefterLib.Service;
 using EDefterLib.utils;
 
-using ICSharpCode.SharpZipLib.Zip;
 
 using Microsoft.Win32;
 
-using SeldeLin;
 
 using System;
 using System.Collections.Generic;

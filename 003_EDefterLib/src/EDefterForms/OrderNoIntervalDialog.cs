@@ -583,7 +583,7 @@ namespace EDefterForms
                 YilKodu = _startYear,
                 AyKodu = -1,
                 Tip = -1,
-                Sirket = ConnectionParams.DbType == DbTypeEnum.MSSQL ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
+                Sirket = ConnectionParams.DbType == DbTypeEnum.Sql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                 IsletmeKodu = ConnectionParams.IsletmeKodu,
                 SubeKodu =  ConnectionParams.SubeKodu
             }, _mas.FISCALYEARSTART.Year, _mas.FISCALYEAREND.Year, _mas.FISCALYEARSTART.Month, _mas.FISCALYEAREND.Month);
@@ -607,7 +607,7 @@ namespace EDefterForms
                                                                                 YilKodu = thisYear,
                                                                                 AyKodu = -1,
                                                                                 Tip = 0,
-                                                                                Sirket = ConnectionParams.DbType == DbTypeEnum.MSSQL ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
+                                                                                Sirket = ConnectionParams.DbType == DbTypeEnum.Sql ? ConnectionParams.DatabaseName : ConnectionParams.UserName,
                                                                                 IsletmeKodu = ConnectionParams.IsletmeKodu,
                                                                                 SubeKodu = ConnectionParams.SubeKodu
                                                                             }, defterData.FISCALYEARSTART.Year, defterData.FISCALYEAREND.Year, defterData.FISCALYEARSTART.Month, defterData.FISCALYEAREND.Month);

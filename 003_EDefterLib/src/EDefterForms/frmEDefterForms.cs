@@ -18,11 +18,7 @@ namespace EDefterForms
         public static Icon GetAssociatedIcon()
         {
             // Modules[0] is the main executable, so the icon is the program's own.
-            var filePath = new StringBuilder(System.Diagnostics.Process.GetCurrentProcess().Modules[0].FileName);
-            ushort index;
-            IntPtr large = ExtractAssociatedIcon(IntPtr.Zero, filePath, out index);
-            // FromHandle does not own the handle, so the native icon is never destroyed here.
-            return Icon.FromHandle(large);
+            return Icon.ExtractAssociatedIcon(System.Diagnostics.Process.GetCurrentProcess().Modules[0].FileName);
         }
     }
 
