@@ -54,5 +54,89 @@ namespace Backend.Tests.EDefterForms
             });
             Assert.Equal("Satır 3: tutar boş olamaz", text);
         }
+
+        [Fact]
+        public void SignatureInfoDialogShowsTheResultsOfLedgerAndBerat()
+        {
+            var ledger = Path.GetTempFileName();
+            var berat = Path.GetTempFileName();
+            File.WriteAllText(ledger, TestSignature.Sign("<defter><kayit>Kasa</kayit></defter>"));
+            File.WriteAllText(berat, TestSignature.Sign("<berat><toplam>1500</toplam></berat>").Replace("1500", "1600"));
+            var service = new Fake<IDefterService>(new Dictionary<string, Func<object[], object>>
+            {
+                ["FetchDefterInfo"] = a => new NEdefter { IncKeyNo = (int)a[0], Tip = (int)DefterTypeEnum.YevmiyeDefter },
+                ["ExtractXmls"] = a => new[] { ledger, berat }
+            }).Object;
+            var tabs = new Dictionary<string, List<global::SignatureVerifier.VerificationResult>>();
+            Ui.Run(() => new SignatureInfoDialog(service, 7).ShowDialog(), form =>
+            {
+                if (form is ErrorDialog) throw new Exception(Ui.Find<TextBox>(form, "txtDetail").Text);
+                var tabControl = form.Controls.OfType<TabControl>().SingleOrDefault();
+                if (tabControl == null) return;
+                foreach (TabPage page in tabControl.TabPages)
+                    tabs[page.Text] = (List<global::SignatureVerifier.VerificationResult>)Ui.Find<DataGridView>(page, "grdSignatureInfo").DataSource;
+                form.Close();
+            });
+            File.Delete(ledger);
+            File.Delete(berat);
+            Assert.Equal(new[] { "Yevmiye Defteri", "Yevmiye Defteri Beratı" }, tabs.Keys);
+            Assert.Equal(global::SignatureVerifier.VerificationStatus.Ok, tabs["Yevmiye Defteri"].Single(r => r.Label == "İmza Tutarlılığı").Status);
+            Assert.Equal(global::SignatureVerifier.VerificationStatus.Nok, tabs["Yevmiye Defteri Beratı"].Single(r => r.Label == "İmza Tutarlılığı").Status);
+        }
+
+        [Fact]
+        public void ApprovalTypeWarningDialogReturnsTheChosenDetail()
+        {
+            AccountDetailType chosen = AccountDetailType.NotSet;
+            string text = null;
+            Ui.Run(() =>
+            {
+                using (var dialog = new ApprovalTypeWarningDialog())
+                    if (dialog.ShowDialog() == DialogResult.OK) chosen = dialog.AccountDetailType;
+            }, form =>
+            {
+                text = Ui.Find<RichTextBox>(form, "richTextBox1").Text;
+                Ui.Find<RadioButton>(form, "radioDetail").Checked = true;
+                Ui.Find<Button>(form, "btnOk").PerformClick();
+            });
+            Assert.Equal(AccountDetailType.WithDetail, chosen);
+            Assert.Contains("VERGİ DETAYLI", text);
+        }
+
+        [Fact]
+        public void ValidationDialogListsTheFindingsOfEachFile()
+        {
+            var results = new SchValidationResults
+            {
+                LedgerFileName = "1234567890-202403-Y-000000.xml",
+                LedgerValidationResults =
+                {
+                    new LedgerValidationResult { Message = "Tutar boş olamaz", Location = "/defter/kayit[1]", Result = ValidationResultEnum.Error, ValidatorType = ValidatorTypeEnum.Schematron },
+                    new LedgerValidationResult { Message = "Eksik alan", Location = "/defter", Result = ValidationResultEnum.Warning, ValidatorType = ValidatorTypeEnum.Schema }
+                }
+            };
+            var rows = new Dictionary<string, int>();
+            Ui.Run(() => new ValidationDialog(results).ShowDialog(), form =>
+            {
+                foreach (TabPage page in Ui.Find<TabControl>(form, "tabResults").TabPages)
+                    rows[page.Text] = page.Controls.OfType<DataGridView>().Single().Rows.Count;
+                form.Close();
+            });
+            Assert.Equal(new Dictionary<string, int> { ["1234567890-202403-Y-000000.xml"] = 2 }, rows);
+        }
+
+        [Fact]
+        public void ShareAllowInfoDialogStoresTheAnswer()
+        {
+            var stored = new List<EdefterReg>();
+            var service = new Fake<IDefterService>(new Dictionary<string, Func<object[], object>>
+            {
+                ["AddReg"] = a => { stored.Add((EdefterReg)a[0]); return null; }
+            }).Object;
+            foreach (var button in new[] { "btnNo", "btnYes" })
+                Ui.Run(() => new ShareAllowInfoDialog(service).ShowDialog(), form => Ui.Find<Button>(form, button).PerformClick());
+            var reg = Assert.Single(stored);
+            Assert.Equal(("EDEFTER", "NOTSHOWOFFER", 1), (reg.RegKey, reg.RegName, reg.RegNumberVal));
+        }
     }
 }
