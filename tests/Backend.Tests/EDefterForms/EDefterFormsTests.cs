@@ -104,6 +104,23 @@ namespace Backend.Tests.EDefterForms
         }
 
         [Fact]
+        public void AccountDetailDialogOpensForTheTaxDetailAccounts()
+        {
+            // A berat with tax detail carries both sides of every tax-detail account (AddTaxDetailGroupedAccountTotals).
+            var totals = new ParsedAccountTotal { NumberofEntries = 12, AccountDetailType = AccountDetailType.WithDetail, AccountTotals = new List<GroupedAccountTotal>() };
+            foreach (var account in new[] { "191", "391", "600", "601", "602" })
+                foreach (var side in new[] { "1", "2" })
+                    totals.AccountTotals.Add(new GroupedAccountTotal { AccountMainId = account, DebitCredit = side, Amount = 1180.50m });
+            var shown = false;
+            Ui.Run(() => new AccountDetailDialog(totals).ShowDialog(), form =>
+            {
+                shown = form is AccountDetailDialog;
+                form.Close();
+            });
+            Assert.True(shown);
+        }
+
+        [Fact]
         public void ValidationDialogListsTheFindingsOfEachFile()
         {
             var results = new SchValidationResults
