@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.ExceptionServices;
@@ -20,22 +21,37 @@ using Xunit;
 namespace Backend.Tests.EDefterForms
 {
     /// <summary>
-    /// Runs WinForms code on an STA thread and closes its windows: every 100 ms a timer on that
-    /// thread hands each open form to the test's handler, which closes the form when done.
+    /// Runs WinForms code on one STA thread and closes its windows: every 100 ms a timer on that
+    /// thread hands each open form to the test's handler, which closes the form when done. One
+    /// thread serves all tests, because Mono posts every background worker's completion to the
+    /// thread that first made a WindowsFormsSynchronizationContext.
     /// </summary>
     static class Ui
     {
-        public static void Run(Action body, Action<Form> onOpenForm, int seconds = 60)
+        static readonly BlockingCollection<Action> Work = new BlockingCollection<Action>();
+
+        static Ui()
         {
-            Exception error = null;
             var thread = new Thread(() =>
             {
                 // As under a running window: background workers report back to this thread.
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                foreach (var action in Work.GetConsumingEnumerable()) action();
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+        }
+
+        public static void Run(Action body, Action<Form> onOpenForm, int seconds = 60)
+        {
+            Exception error = null;
+            var done = new ManualResetEventSlim();
+            Work.Add(() =>
+            {
                 var timer = new System.Windows.Forms.Timer { Interval = 100 };
                 timer.Tick += (s, e) =>
                 {
-                    var forms = Application.OpenForms.Cast<Form>().Where(f => f.Visible && !f.InvokeRequired).Reverse().ToList();
+                    var forms = Application.OpenForms.Cast<Form>().Where(f => f.Visible).Reverse().ToList();
                     try
                     {
                         if (error == null)
@@ -48,11 +64,9 @@ namespace Backend.Tests.EDefterForms
                 timer.Start();
                 try { body(); }
                 catch (Exception ex) { error = error ?? ex; }
-                finally { timer.Dispose(); }
-            }) { IsBackground = true };
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            Assert.True(thread.Join(TimeSpan.FromSeconds(seconds)), "the windows did not close in time");
+                finally { timer.Dispose(); done.Set(); }
+            });
+            Assert.True(done.Wait(TimeSpan.FromSeconds(seconds)), "the windows did not close in time");
             if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
         }
 
