@@ -99,7 +99,7 @@ namespace EDefterForms
                 return;
             }
             // Only the first approved ledger is queried, and only when its sealing type is
-            // Donglesiz. Other approved ledgers go on to deletion without a query.
+            // dongle-less (integrator sealed). Other approved ledgers go on to deletion without a query.
             var queriedDefter = existingDefters.Where(t => t.Durum == (int)DurumEnum.Approved);
             if (queriedDefter.Any())
             {
