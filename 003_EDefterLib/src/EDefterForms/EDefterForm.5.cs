@@ -99,18 +99,23 @@ namespace EDefterForms
             BackgroundWorker backgroundWorker = new BackgroundWorker();
             backgroundWorker.DoWork += new DoWorkEventHandler((sender, args) =>
             {
-                T result = dowork();
-                // Invoke needs a window handle, so one is created if the form has not been shown
-                // yet.
-                if (!IsHandleCreated)
+                try
                 {
-                    CreateHandle();
+                    T result = dowork();
+                    // Invoke needs a window handle, so one is created if the form has not been shown
+                    // yet.
+                    if (!IsHandleCreated)
+                    {
+                        CreateHandle();
+                    }
+                    Thread.Sleep(100);
+                    Invoke(callback, result);
                 }
-                Thread.Sleep(100);
-                // If dowork or callback throws, the DialogResult line is never reached and the
-                // wait dialog stays open.
-                Invoke(callback, result);
-                dialog.DialogResult = DialogResult.OK;
+                finally
+                {
+                    // Closed even when dowork or callback throws, so the wait dialog never stays open.
+                    dialog.DialogResult = DialogResult.OK;
+                }
             });
 
             backgroundWorker.RunWorkerAsync();
