@@ -480,6 +480,9 @@ namespace EDefterForms
             this.grpSummary.Controls.AddRange(new Control[] { this.label2, this.label3, this.label4, this.label5, this.lblSonMaddeNo, this.lblLastFisNoData, this.lblLastMaddeNoData, this.lblLastSiraNoData, this.lblTotalDebitData, this.lblTotalCreditData, this.lnkAccountDetails, this.lblIncKeyno });
             this.eDefterListTabPage.Text = "Oluşturulan Defterler";
             this.eDefterListTabPage.Name = "eDefterListTabPage";
+            // Sized before their anchored children are added, so the anchors keep the margins
+            // drawn here instead of those of a default-sized page.
+            this.eDefterListTabPage.Size = new Size(792, 490);
             this.eDefterListTabPage.Controls.AddRange(new Control[] { this.lblYil, this.cmbYilFilter, this.lblAy, this.cmbAyFilter, this.lblTip, this.cmbTipFilter, this.btnFilter, this.btnClearFilter, this.edefterGridView, this.grpSummary });
             this.label1.Text = "Yıl";
             this.label1.Location = new Point(8, 11);
@@ -570,7 +573,9 @@ namespace EDefterForms
             this.arcGridView.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Bottom;
             this.archiveTab.Text = "Yedeklenen Defterler";
             this.archiveTab.Name = "archiveTab";
+            this.archiveTab.Size = new Size(792, 490);
             this.archiveTab.Controls.AddRange(new Control[] { this.label1, this.cmbArcYilFilter, this.label6, this.cmbArcAyFilter, this.label7, this.cmbArcTipFilter, this.btnArcFilter, this.btnArcClearFilter, this.arcGridView });
+            this.eDefterTabControl.Size = new Size(800, 516);
             this.eDefterTabControl.Controls.Add(this.paramsTabPage);
             this.eDefterTabControl.Controls.Add(this.eDefterListTabPage);
             this.eDefterTabControl.Controls.Add(this.archiveTab);
