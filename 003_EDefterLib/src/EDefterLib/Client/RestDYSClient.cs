@@ -99,7 +99,7 @@ namespace EDefterLib.Client
             var requestBody = $"identifier={vkn}&year={first.YilKodu}&month={first.AyKodu}&kind={kind}&file={Path.GetFileName(zipPath)}";
             var result = ExecuteAndLog(r, RestLogTypeEnum.SendEbookDYS, requestBody, first.YilKodu, first.AyKodu);
             if (!result.Success)
-                return new EbookDysSendLedgerResponse { Message = "DYS sistemine gönderilemedi. Detay : " + result.ResponseStr };
+                throw new Exception("DYS sistemine gönderilemedi. Detay : " + result.ResponseStr);
             return JsonSerializerHelper.Deserialize<EbookDysSendLedgerResponse>(result.ResponseStr);
         }
     }
