@@ -327,7 +327,7 @@ namespace EDefterForms
 
         private void tarihBazindaDefterOlusturToolStripMenuItem_Click(object sender, EventArgs e)
         {
-
+            createLedgerByOrderNoToolStripMenuItem_Click(sender, e);
         }
 
         /// <summary>

@@ -76,10 +76,14 @@ namespace EDefterForms
             var bformMas = Service.GetBFormMas();
             // Only records with a non-zero Part and Tip 0 are passed to the dialog as earlier
             // parts. When nothing exists, an empty list is passed instead of null.
-            var dialog = new OrderNoIntervalDialog(SelectedMonth, SelectedYear, (existingDefters != null ? existingDefters.Where(t => t.Part != 0 && t.Tip == 0) : new List<NEdefter>()).ToList()) { StartPosition = FormStartPosition.CenterParent };
+            // "Tarih Bazında Defter Oluştur" comes here too and asks for date intervals instead of entry numbers.
+            var parts = (existingDefters != null ? existingDefters.Where(t => t.Part != 0 && t.Tip == 0) : new List<NEdefter>()).ToList();
+            var dialog = sender == tarihBazindaDefterOlusturToolStripMenuItem ? new DateIntervalDialog(SelectedMonth, SelectedYear, parts) : (Form)new OrderNoIntervalDialog(SelectedMonth, SelectedYear, parts);
+            dialog.StartPosition = FormStartPosition.CenterParent;
             if (dialog.ShowDialog(this) == DialogResult.OK)
             {
-                if (dialog.PartList.Any())
+                var partList = (dialog as DateIntervalDialog)?.PartList ?? ((OrderNoIntervalDialog)dialog).PartList;
+                if (partList.Any())
                 {
                     GC.Collect();
                     // Re-queried after the dialog closes because the first result may be stale by
@@ -92,7 +96,7 @@ namespace EDefterForms
                         IsletmeKodu = ConnectionParams.IsletmeKodu,
                         SubeKodu = ConnectionParams.SubeKodu,
                     });
-                    PartDates = dialog.PartList;
+                    PartDates = partList;
 
                     bool expired;
                     if (SsoClient.Instance().ContractDateExpired(out expired))
@@ -188,7 +192,7 @@ namespace EDefterForms
                                 response =>
                                 {
                                     if (response == null || response.Count == 0) return;
-                                    var defterGroups = Service.GroupDefterData(response, dialog.PartList);
+                                    var defterGroups = Service.GroupDefterData(response, partList);
                                     var maxPartNumber = existingDefters.Max(t => t.Part);
                                     // No partial continuation is offered when the grouping yields
                                     // no more parts than already exist.
