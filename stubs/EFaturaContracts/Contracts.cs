@@ -80,7 +80,15 @@ namespace EFaturaContracts.Result
     [Serializable]
     public class SignerCertificateInfo
     {
-        public X509Certificate2 SignerCertificate { get; set; }
+        // Serialized as its DER bytes, since Mono can't serialize an X509Certificate.
+        private byte[] _rawData;
+        [NonSerialized] private X509Certificate2 _certificate;
+
+        public X509Certificate2 SignerCertificate
+        {
+            get => _certificate ?? (_rawData == null ? null : _certificate = new X509Certificate2(_rawData));
+            set { _certificate = value; _rawData = value?.RawData; }
+        }
     }
 
     [Serializable]
