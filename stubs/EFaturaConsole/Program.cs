@@ -7,7 +7,6 @@
 //     (edeftertestsign.pfx) and the key handles of the settings, printed as base64 of a serialized
 //     GetDeviceInfoResult; an error result when that file can't be read.
 using System;
-using System.Security.Cryptography.X509Certificates;
 using System.Xml.Xsl;
 using EFaturaContracts;
 using EFaturaContracts.Result;
@@ -52,9 +51,8 @@ namespace EFaturaConsole
             try
             {
                 var signatureSettings = (NSignatureSettings)Helpers.ByteArrayToObject(Convert.FromBase64String(settings));
-                var certificate = new X509Certificate2(NXmlSign.PfxPath, Environment.GetEnvironmentVariable("EDEFTER_TEST_PFX_PASSWORD") ?? string.Empty);
                 var slot = new SlotInfo();
-                slot.SignerCertificates.Add(new SignerCertificateInfo { SignerCertificate = certificate });
+                slot.SignerCertificates.Add(new SignerCertificateInfo { SignerCertificate = NXmlSign.LoadPfx() });
                 slot.SignerPrivateKeys.Add(signatureSettings.PrivateKeyHandle);
                 slot.SignerPublicKeys.Add(signatureSettings.PublicKeyHandle);
                 var deviceInfo = new DeviceInfo();

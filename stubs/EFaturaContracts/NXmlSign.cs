@@ -36,13 +36,17 @@ namespace EFaturaContracts
             Environment.GetEnvironmentVariable("EDEFTER_TEST_PFX")
             ?? Path.Combine(Path.GetDirectoryName(typeof(NXmlSign).Assembly.Location), "edeftertestsign.pfx");
 
+        /// <summary>The test certificate with its key, read from <see cref="PfxPath"/>.</summary>
+        public static X509Certificate2 LoadPfx() =>
+            new X509Certificate2(PfxPath, Environment.GetEnvironmentVariable("EDEFTER_TEST_PFX_PASSWORD") ?? string.Empty, X509KeyStorageFlags.Exportable);
+
         /// <summary>Signs the file in place and returns the text of its SignatureValue.</summary>
         public string SignDocument()
         {
             if (!_test)
                 throw new NotSupportedException("Only test-mode signing (a PFX key) is available.");
 
-            var cert = new X509Certificate2(PfxPath, Environment.GetEnvironmentVariable("EDEFTER_TEST_PFX_PASSWORD") ?? string.Empty, X509KeyStorageFlags.Exportable);
+            var cert = LoadPfx();
             var key = cert.GetRSAPrivateKey() ?? throw new CryptographicException("The PFX holds no RSA private key.");
 
             var doc = new XmlDocument { PreserveWhitespace = true };
