@@ -74,16 +74,16 @@ public class EmbeddedAssembly
         bool fileOK = false;
         string tempFile = "";
 
-        using (SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider())
+        using (SHA256 sha256 = SHA256.Create())
         {
             // The hash decides whether a temp copy from an earlier run can be reused instead of
             // rewritten.
-            string fileHash = BitConverter.ToString(sha1.ComputeHash(ba)).Replace("-", string.Empty);
+            string fileHash = BitConverter.ToString(sha256.ComputeHash(ba)).Replace("-", string.Empty);
             tempFile = Path.GetTempPath() + fileName;
             if (File.Exists(tempFile))
             {
                 byte[] bb = File.ReadAllBytes(tempFile);
-                string tempHash = BitConverter.ToString(sha1.ComputeHash(bb)).Replace("-", string.Empty);
+                string tempHash = BitConverter.ToString(sha256.ComputeHash(bb)).Replace("-", string.Empty);
                 if (fileHash == tempHash)
                 {
                     fileOK = true;
@@ -105,7 +105,16 @@ public class EmbeddedAssembly
             File.WriteAllBytes(tempFile, ba);
         }
 
-        asm = Assembly.LoadFile(tempFile);
+        // The file stays open without write or delete sharing, so its checked content is what gets loaded.
+        using (FileStream lockStream = new FileStream(tempFile, FileMode.Open, FileAccess.Read, FileShare.Read))
+        using (SHA256 sha256 = SHA256.Create())
+        {
+            string expectedHash = BitConverter.ToString(sha256.ComputeHash(ba)).Replace("-", string.Empty);
+            string actualHash = BitConverter.ToString(sha256.ComputeHash(lockStream)).Replace("-", string.Empty);
+            if (expectedHash != actualHash)
+                throw new Exception(tempFile + " does not match the embedded resource.");
+            asm = Assembly.LoadFile(tempFile);
+        }
 
         dic.Add(asm.FullName, asm);
     }
