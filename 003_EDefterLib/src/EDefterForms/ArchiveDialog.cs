@@ -70,17 +70,22 @@ namespace EDefterForms
 
             backgroundWorker1.DoWork += (sender, args) =>
             {
-                T result = dowork.Invoke();
+                try
+                {
+                    T result = dowork.Invoke();
 
-                // Invoke needs a window handle, which a dialog that has not been shown yet does
-                // not have.
-                if (!IsHandleCreated)
-                    CreateHandle();
+                    // Invoke needs a window handle, which a dialog that has not been shown yet does
+                    // not have.
+                    if (!IsHandleCreated)
+                        CreateHandle();
 
-                Thread.Sleep(100);
-                this.Invoke(callback, result);
-
-                dialog.DialogResult = DialogResult.OK;
+                    Thread.Sleep(100);
+                    this.Invoke(callback, result);
+                }
+                finally
+                {
+                    dialog.DialogResult = DialogResult.OK;
+                }
             };
 
             backgroundWorker1.RunWorkerAsync();
