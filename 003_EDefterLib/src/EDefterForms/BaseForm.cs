@@ -38,7 +38,7 @@ namespace EDefterForms
 
 
                         // Invoke needs a window handle; a form that was never shown has none, so
-                        // one is made here before marshalling the result to the UI thread.
+                        // one is made on the UI thread before the worker starts.
                         if (!IsHandleCreated) CreateHandle();
                         System.Threading.Thread.Sleep(100);
 
@@ -58,6 +58,7 @@ namespace EDefterForms
                     dialog.DialogResult = DialogResult.OK;
 
                 };
+            if (!IsHandleCreated) CreateHandle();
             backgroundWorker1.RunWorkerAsync();
             // Blocks the caller until the worker sets DialogResult; the callback has already run
             // on the UI thread when this returns.
