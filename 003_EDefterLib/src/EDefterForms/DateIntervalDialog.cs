@@ -51,7 +51,11 @@ namespace EDefterForms
                 // If that day falls in the following month the whole month is already covered, so
                 // adding stays disabled.
                 if (nextStart.Month == startMonth)
+                {
                     startPicker.Value = nextStart;
+                    endPicker.MinDate = startPicker.Value;
+                    startPicker.MinDate = startPicker.Value;
+                }
                 else
                 {
                     btnAddInterval.Enabled = false;
