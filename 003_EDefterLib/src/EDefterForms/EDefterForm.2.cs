@@ -54,15 +54,11 @@ namespace EDefterForms
 
             if (CheckDateValidity(SelectedMonth, SelectedYear))
             {
-                var systemDate = DateTime.Now.Date;
-                var month = systemDate.Month;
-                // The selected month is cut to the length of the current month's digit count, so
-                // with the system in a one-digit month a selected month of 11 is shown as "1".
-                var monthLength = month.ToString().Length;
+                // Both months are shown in full, whatever the digit count of the current month.
                 var test = string.Format(Properties.Resources.SystemDateNotValid,
                     DateTime.Now.Date.Year.ToString().Substring(0, 4),
-                    DateTime.Now.Date.Month.ToString().Substring(0, monthLength),
-                    SelectedYear.ToString().Substring(0, 4), SelectedMonth.ToString().Substring(0, monthLength));
+                    DateTime.Now.Date.Month.ToString(),
+                    SelectedYear.ToString().Substring(0, 4), SelectedMonth.ToString());
                 MessageBox.Show(test, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
