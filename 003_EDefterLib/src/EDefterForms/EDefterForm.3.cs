@@ -481,17 +481,19 @@ namespace EDefterForms
                                      PartStatus = EDefterLib.DataModel.PartStatusEnum.NotProcessed,
                                      StartYevNo = groupedDatasA.First().YevNo, EndYevNo = groupedDatasA.Last().YevNo 
                                     });
-                                    // On a resumed run this reuses the journal's
-                                    // PartialDefterGroups, not PartialEnvanterGroups.
-                                    envanterDefterGroups = PartialPartCount == 0 ? Service.GroupEnvanterData(groupedDatasA, newpartDates) : PartialDefterGroups;
+                                    // On a resumed run this reuses the stored
+                                    // PartialEnvanterGroups.
+                                    envanterDefterGroups = PartialEnvanterPartCount == 0 ? Service.GroupEnvanterData(groupedDatasA, newpartDates) : PartialEnvanterGroups;
 
                                     if (envanterDefterGroups != null)
                                     {
                                         backgroundWorker.ReportProgress(0, Resources.BuildingEnvanterInfo);
 
                                         int envanterPartNo = 0;
+                                        int envanterIndex = -1;
                                         foreach (EDefterLib.utils.DefterGroup defterGroup2 in envanterDefterGroups)
                                         {
+                                            envanterIndex++;
                                             // A single group is numbered 0; otherwise groups are
                                             // numbered 1, 2, ….
                                             envanterPartNo = envanterDefterGroups.Count == 1 ? 0 : envanterPartNo + 1;
@@ -507,11 +509,10 @@ namespace EDefterForms
 
                                             // append previous counts
                                             count = 0;
-                                            // This uses i, the outer journal part index, not the
-                                            // position in envanterDefterGroups.
-                                            if (i != 0)
+                                            // This uses the position in envanterDefterGroups.
+                                            if (envanterIndex != 0)
                                             {
-                                                for (int index = i - 1; index >= 0; index--)
+                                                for (int index = envanterIndex - 1; index >= 0; index--)
                                                 {
                                                     count += envanterDefterGroups.ElementAt(index).Count;
                                                 }
@@ -560,11 +561,10 @@ namespace EDefterForms
                                             envanterDefter.EnvanterDefterTip = (bFormMas.FISCALYEARSTART.Year == SelectedYear && bFormMas.FISCALYEARSTART.Month == SelectedMonth) ? "A" : "K";
                                             Service.ZipAndSaveEdefter(envanterDefter);
                                             GC.Collect();
-                                            // Setting dorlevelDefter to null inside the loop means
-                                            // any later inventory group passes null to
-                                            // CreateEnvanterDefter.
-                                            dorlevelDefter = null;
                                         }
+                                        // dorlevelDefter is released only after every inventory
+                                        // group has used it.
+                                        dorlevelDefter = null;
                                     }
                                 }
                                 else
