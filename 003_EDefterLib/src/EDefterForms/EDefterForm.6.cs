@@ -114,16 +114,13 @@ namespace EDefterForms
 
                     if (CheckDateValidity(SelectedMonth, SelectedYear))
                     {
-                        // Uses the digit count of today's month to cut both month strings. With a
-                        // one-digit current month and a two-digit selected month, the selected
-                        // month loses its second digit.
-                        var todayMonthLength = DateTime.Now.Date.Month.ToString().Length;
+                        // Both months are shown in full, whatever the digit count of today's month.
                         var message = string.Format(Res.SystemDateNotValid, new[]
                         {
                             DateTime.Now.Date.Year.ToString().Substring(0, 4),
-                            DateTime.Now.Date.Month.ToString().Substring(0, todayMonthLength),
+                            DateTime.Now.Date.Month.ToString(),
                             SelectedYear.ToString().Substring(0, 4),
-                            SelectedMonth.ToString().Substring(0, todayMonthLength),
+                            SelectedMonth.ToString(),
                         });
                         MessageBox.Show(message, Res.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return;
@@ -177,7 +174,7 @@ namespace EDefterForms
                             return;
                     }
 
-                    if (existingDefters != null)
+                    if (existingDefters != null && existingDefters.Any())
                     {
                         if (existingDefters.Any(t => t.Part != 0 && t.Tip == 0))
                         {
@@ -210,7 +207,7 @@ namespace EDefterForms
                         }
 
                         // The warning text uses the status of the first existing ledger only.
-                        // Any() is not checked first, so an empty non-null list throws here.
+                        // The enclosing check ensures the list is not empty here.
                         var durum = existingDefters.First().Durum;
                         var durumValue = (DurumEnum)Enum.Parse(typeof(DurumEnum), durum.ToString());
 
@@ -330,8 +327,9 @@ namespace EDefterForms
         {
             try
             {
-                // Indexing SelectedRows[0] throws when no row is selected; only SavePathException
-                // is caught below.
+                // Nothing is done when no row is selected; only SavePathException is caught
+                // below.
+                if (edefterGridView.SelectedRows.Count == 0) return;
                 var defter = (NEdefter)edefterGridView.SelectedRows[0].DataBoundItem;
                 if (defter == null) return;
 
