@@ -87,9 +87,14 @@ namespace EDefterForms
             lblLastSiraNoData.Text = ledgerItem.LastLineNumber.ToString();
 
             var journal = edfLst.Where(t => t.Tip == 1);
-            // Debit and credit totals come only from Tip 1 entries; without them the totals keep
-            // their previous text.
-            if (!journal.Any()) return;
+            // Debit and credit totals come only from Tip 1 entries; without them the totals are
+            // cleared.
+            if (!journal.Any())
+            {
+                lblTotalDebitData.Text = string.Empty;
+                lblTotalCreditData.Text = string.Empty;
+                return;
+            }
 
             // Totals are formatted with Turkish separators, so 1234567.5 shows as "1.234.567,50".
             var nfi = new CultureInfo("tr-TR", false).NumberFormat;
