@@ -322,13 +322,12 @@ namespace EDefterForms
         #region Methods
         /// <summary>
         /// Resolves only assemblies whose names start with "IKVM" or "saxon" (case-insensitive);
-        /// every other request is answered with the calling or executing assembly instead of null,
-        /// so the runtime stops probing for it.
+        /// every other request is answered with null, so the runtime's normal resolution applies.
         /// </summary>
         private static System.Reflection.Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
             if (!args.Name.StartsWith("IKVM", StringComparison.InvariantCultureIgnoreCase) && !args.Name.StartsWith("saxon", StringComparison.InvariantCultureIgnoreCase))
-                return System.Reflection.Assembly.GetCallingAssembly() ?? System.Reflection.Assembly.GetExecutingAssembly();
+                return null;
 
             var settingFolderPath = Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).LocalPath);
             if (settingFolderPath == null) return null;
