@@ -131,7 +131,7 @@ namespace EDefterForms
 
                 if (_initialGroup.Max(t => t.YevNo) > maxPartYevNo)
                 {
-                    var nextGroup = _initialGroup.First(t => t.YevNo == maxPartYevNo + 1);
+                    var nextGroup = _initialGroup.First(t => t.YevNo > maxPartYevNo);
                     nStart.Value = nStart.Minimum = maxPartYevNo + 1;
 
                     // If the next unassigned entry is dated at most one day after the last part's
@@ -203,6 +203,14 @@ namespace EDefterForms
 
                 dialog.DialogResult = DialogResult.OK;
             };
+            worker.RunWorkerCompleted += (sender, args) =>
+            {
+                dialog.DialogResult = DialogResult.OK;
+            };
+            if (!IsHandleCreated)
+            {
+                CreateHandle();
+            }
             worker.RunWorkerAsync();
             dialog.ShowDialog(this);
         }
