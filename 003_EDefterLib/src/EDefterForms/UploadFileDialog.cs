@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
@@ -74,6 +75,9 @@ namespace EDefterForms
                         _parsedLedger.MonthCode.ToInt(), _parsedLedger.YearCode.ToInt(), out errorMessage))
                     {
                         MessageBox.Show(errorMessage, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        _parsedLedger = null;
+                        txtLedgerPath.Text = string.Empty;
+                        grdLedger.DataSource = new List<LedgerObj>();
                         return;
                     }
                 }
@@ -408,10 +412,21 @@ namespace EDefterForms
                 dialog.DialogResult = DialogResult.OK;
             };
 
+            Exception workError = null;
+            backgroundWorker.RunWorkerCompleted += delegate (object sender, RunWorkerCompletedEventArgs args)
+            {
+                if (args.Error == null)
+                    return;
+                workError = args.Error;
+                dialog.DialogResult = DialogResult.Abort;
+            };
+
             backgroundWorker.RunWorkerAsync();
-            // ShowDialog blocks the UI thread until the worker sets DialogResult. This is why
-            // callers may read results right after CreateBackgroundWorker returns.
+            // ShowDialog blocks the UI thread until the worker sets DialogResult or fails. This is
+            // why callers may read results right after CreateBackgroundWorker returns.
             dialog.ShowDialog(this);
+            if (workError != null)
+                ExceptionDispatchInfo.Capture(workError).Throw();
         }
 
         private void btnUpload_Click(object sender, EventArgs e)
