@@ -307,7 +307,7 @@ namespace EDefterLib.Service
                 {
                     using (var zipFile = new ZipFile())
                     {
-                        zipFile.AddEntry(Path.GetFileName(fileName), new FileStream(fileName, FileMode.Open));
+                        zipFile.AddEntry(Path.GetFileName(fileName), n => new FileStream(fileName, FileMode.Open), (n, s) => s.Dispose());
                         zipFile.Save(fs);
                     }
                 }
@@ -438,7 +438,7 @@ namespace EDefterLib.Service
                             using (var zipFile = new ZipFile())
                             {
                                 foreach (string file in files)
-                                    zipFile.AddEntry(Path.GetFileName(file), new FileStream(file, FileMode.Open));
+                                    zipFile.AddEntry(Path.GetFileName(file), n => new FileStream(file, FileMode.Open), (n, s) => s.Dispose());
                                 zipFile.Save(fs);
                             }
                         }
@@ -471,7 +471,7 @@ namespace EDefterLib.Service
                     {
                         using (var zipFile = new ZipFile())
                         {
-                            var entry = zipFile.AddEntry(Path.GetFileName(gibXmlName), new FileStream(gibXmlName, FileMode.Open));
+                            var entry = zipFile.AddEntry(Path.GetFileName(gibXmlName), n => new FileStream(gibXmlName, FileMode.Open), (n, s) => s.Dispose());
                             // Entry times are set to the row's save time so the zip shows that
                             // time instead of the moment it was built.
                             entry.CreationTime = defter.KayitTarihi;
