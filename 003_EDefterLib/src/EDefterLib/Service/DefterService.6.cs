@@ -39,7 +39,7 @@ namespace EDefterLib.Service
                 .OrderBy(r => r.FISNO)
                 .ThenBy(r => r.ANA_HES_KOD)
                 .ThenBy(r => r.BA)
-                .GroupBy(r => new { fisNo = r.FISNO, anaHesap = r.ANA_HES_KOD })
+                .GroupBy(r => new { fisNo = r.FISNO, anaHesap = string.IsNullOrWhiteSpace(r.ANA_HES_KOD) ? string.Empty : r.ANA_HES_KOD.Trim() })
                 .Select(g => g);
 
             // Count() runs the whole grouping query once just to size the list, and the loop below
@@ -50,9 +50,8 @@ namespace EDefterLib.Service
             {
                 var firstRow = fisnoGroup.First();
 
-                // BA 2 is the credit side and BA 1 the debit side. These keys only match when the
-                // group's main account is already trimmed, because the grouping below uses the raw
-                // ANA_HES_KOD while the totals use the trimmed one.
+                // BA 2 is the credit side and BA 1 the debit side. These keys match the totals
+                // because the grouping above trims ANA_HES_KOD the same way the totals do.
                 var creditKey = $"{fisnoGroup.Key.fisNo}|{fisnoGroup.Key.anaHesap}|2"; // Aktif hesabin alacakli toplami
                 var debitkey = $"{fisnoGroup.Key.fisNo}|{fisnoGroup.Key.anaHesap}|1"; // Aktif hesabin borclu toplami
 
