@@ -267,7 +267,7 @@ namespace EDefterLib.Service
                             {
                                 foreach (var file in beratFiles)
                                 {
-                                    zipFile.AddEntry(Path.GetFileName(file), new FileStream(file, FileMode.Open));
+                                    zipFile.AddEntry(Path.GetFileName(file), n => new FileStream(file, FileMode.Open), (n, s) => s.Dispose());
                                 }
                                 zipFile.Save(outStream);
                             }
