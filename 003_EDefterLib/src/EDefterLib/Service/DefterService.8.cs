@@ -18,7 +18,7 @@ namespace EDefterLib.Service
             {
                 // A report-approval file is validated on its own. This path checks only the ledger
                 // and the identifier and never reads the approval argument.
-                if (ledger.DefterType == Enums.LedgerTypeEnum.DefterRaporBerat)
+                if (ledger != null && ledger.DefterType == Enums.LedgerTypeEnum.DefterRaporBerat)
                 {
                     if (ledger == null)
                     {
@@ -150,7 +150,7 @@ namespace EDefterLib.Service
                             {
                                 return result;
                             }
-                            else if (ledger.Part == 0)
+                            else if (ledger.Part != 0)
                             {
                                 if (defterRows.Any(t => t.Part == ledger.Part))
                                 {
@@ -645,16 +645,19 @@ namespace EDefterLib.Service
                     sum2 += x.GroupCount;
                     checkYevNo = x.YevNo;
                     return sum2 <= 100000;
-                });
+                }).ToList();
 
-                // If no row of the range is taken, the oversized part is left unprocessed and
-                // unchanged by this pass.
-                if (grouped2.Any())
+                // If no row of the range is taken, the first row alone exceeds the limit, and the
+                // split-off part ends at that row's journal number instead.
+                if (grouped2.Any() || checkYevNo != 0)
                 {
                     // The split-off part ends one journal number before checkYevNo, and the
                     // remaining part starts at checkYevNo. Example: part 1–500 with checkYevNo 321
                     // gives a new part 1–320, and the original part is narrowed to 321–500.
-                    checkYevNo -= 1;
+                    if (grouped2.Any())
+                    {
+                        checkYevNo -= 1;
+                    }
                     // First throws if no grouped row carries that journal number. This can happen
                     // when the numbers in data are not contiguous.
                     var endDate = data.First(t => t.YevNo == checkYevNo).GroupDate;
