@@ -118,14 +118,16 @@ namespace EDefterLib.Service
                             subsum += x.GroupCount;
                             checkYevNo = x.YevNo;
                             return subsum <= 100000;
-                        });
+                        }).ToList();
 
-                    if (shorterList.Any())
+                    // If nothing is taken, the first entry alone is over the limit and the new
+                    // part ends at that entry instead.
+                    if (shorterList.Any() || checkYevNo != 0)
                     {
-                        var last = shorterList.Last();
                         // Steps back one YevNo so the new part ends just before the entry that
                         // broke the limit.
-                        checkYevNo -= 1;
+                        if (shorterList.Any())
+                            checkYevNo -= 1;
                         var checkDate = data.First(t => t.YevNo == checkYevNo).GroupDate;
 
                         // The first half reuses the gap-filling start rule of the accepted branch
@@ -547,9 +549,9 @@ namespace EDefterLib.Service
                                 {
                                     foreach (var xmlDosyasi in defterFiles)
                                     {
-                                        // Each entry is read from its own open FileStream, so the
-                                        // extracted XML files are opened before Save.
-                                        zip.AddEntry(Path.GetFileName(xmlDosyasi), new FileStream(xmlDosyasi, FileMode.Open));
+                                        // Each entry is read from its extracted XML file during
+                                        // Save.
+                                        zip.AddEntry(Path.GetFileName(xmlDosyasi), n => new FileStream(xmlDosyasi, FileMode.Open), (n, s) => s.Dispose());
                                     }
                                     zip.Save(fileStream);
                                 }
@@ -578,7 +580,7 @@ namespace EDefterLib.Service
                     {
                         using (var zip = new ZipFile())
                         {
-                            var e = zip.AddEntry(Path.GetFileName(xmlFile), new FileStream(xmlFile, FileMode.Open));
+                            var e = zip.AddEntry(Path.GetFileName(xmlFile), n => new FileStream(xmlFile, FileMode.Open), (n, s) => s.Dispose());
                             // All entry times are set to the record date, so the archive reflects
                             // when the ledger was recorded instead of when this backup ran.
                             e.CreationTime = defter.KayitTarihi;
