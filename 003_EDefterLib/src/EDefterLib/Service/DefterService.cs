@@ -141,7 +141,7 @@ namespace EDefterLib.Service
                     LastFisNo = string.IsNullOrEmpty(defterData.First().FISNO) ? string.Empty : defterData.Last().FISNO,
                     MonthCode = startDate.Month.ToString().PadLeft(2, '0'),
                     YearCode = startDate.Year.ToString(),
-                    DefterType = DefterTypeEnum.YevmiyeDefter,
+                    DefterType = type,
                     LedgerCurrencyUnitId = GetLedgerCurrencyUnitId(defterData[0]),
                     LedgerCurrencyMeasure = GetLedgerCurrencyMeasure(defterData[0]),
                     Xbrl = new DorlevelXbrl
