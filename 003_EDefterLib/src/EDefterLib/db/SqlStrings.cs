@@ -297,7 +297,7 @@ namespace EDefterLib.db
                 "                    INNER JOIN MUHMAS MUHMAS ON MUHFIS.YIL_KODU = MUHMAS.YIL_KODU AND MUHFIS.AY_KODU = MUHMAS.AY_KODU AND MUHFIS.FISNO = MUHMAS.MAS_FISNO\r\n" +
                 "                    WHERE\r\n" +
                 "                    MUHFIS.TARIH BETWEEN :STARTDATE AND :ENDDATE AND MUHFIS.TUTAR>0 AND (1=:SUBELERDAHILMI OR MUHFIS.SUBE_KODU=:SUBEKODU)\r\n" +
-                "                    GROUP BY MUHFIS.TARIH,MUHFIS.RES_YEVM_NO_ENV ORDER BY MUHFIS.TARIH";
+                "                    GROUP BY MUHFIS.TARIH,MUHMAS.RES_YEVM_NO ORDER BY MUHFIS.TARIH";
 
         /// <summary>
         /// DISTINCT gives each main account once, in account code order.
@@ -324,7 +324,7 @@ namespace EDefterLib.db
                 "                    INNER JOIN MUHMAS MUHMAS ON MUHFIS.YIL_KODU = MUHMAS.YIL_KODU AND MUHFIS.AY_KODU = MUHMAS.AY_KODU AND MUHFIS.FISNO = MUHMAS.MAS_FISNO\r\n" +
                 "                    WHERE\r\n" +
                 "                    MUHMAS.FISTIP=:FISTIP AND MUHFIS.TARIH BETWEEN :STARTDATE AND :ENDDATE AND MUHFIS.TUTAR>0 AND (1=:SUBELERDAHILMI OR MUHFIS.SUBE_KODU=:SUBEKODU)\r\n" +
-                "                    GROUP BY MUHFIS.TARIH,MUHMAS.RES_YEVM_NO ORDER BY MUHFIS.TARIH,MUHFIS.RES_YEVM_NO_ENV";
+                "                    GROUP BY MUHFIS.TARIH,MUHFIS.RES_YEVM_NO_ENV ORDER BY MUHFIS.TARIH,MUHFIS.RES_YEVM_NO_ENV";
 
         /// <summary>
         /// The pattern is matched with LIKE, so the caller supplies any '%' wildcards.
@@ -1352,9 +1352,9 @@ namespace EDefterLib.db
         /// <summary>
         /// DEFAULT 0 with NOT NULL gives existing rows 0, the same as the SQL Server form.
         /// </summary>
-        public static readonly string AlterCreateEdefterMUHURLEMETIPOra = "ALTER TABLE DORLEVEL.TBLEDEFTER ADD MUHURLEMETIP NUMBER(3) NOT NULL DEFAULT 0";
+        public static readonly string AlterCreateEdefterMUHURLEMETIPOra = "ALTER TABLE DORLEVEL.TBLEDEFTER ADD MUHURLEMETIP NUMBER(3) DEFAULT 0 NOT NULL";
 
-        public static readonly string AlterCreateEdefterMUHURDOCUMENTIDOra = "ALTER TABLE DORLEVEL..TBLEDEFTER ADD MUHURDOCUMENTID VARCHAR2(50) NULL";
+        public static readonly string AlterCreateEdefterMUHURDOCUMENTIDOra = "ALTER TABLE DORLEVEL.TBLEDEFTER ADD MUHURDOCUMENTID VARCHAR2(50) NULL";
 
         /// <summary>
         /// {0} is filled in by string formatting before execution and must hold a comma-separated
