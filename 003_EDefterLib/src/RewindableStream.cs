@@ -110,7 +110,10 @@ internal sealed class RewindableStream : Stream
 			// Bytes already read are replayed from history first; only the remainder is requested
 			// from source.
 			fromHistory = Math.Min(bytesRead - position, count);
-			Array.Copy(history, historyIndex, buffer, offset, fromHistory);
+			int firstHistory = Math.Min(fromHistory, bufferSize - historyIndex);
+			Array.Copy(history, historyIndex, buffer, offset, firstHistory);
+			if (firstHistory < fromHistory)
+				Array.Copy(history, 0, buffer, offset + firstHistory, fromHistory - firstHistory);
 			position += fromHistory;
 			historyIndex = position % bufferSize;
 		}
@@ -131,7 +134,10 @@ internal sealed class RewindableStream : Stream
 			int sourceOffset = offset + fromHistory;
 			if (fromSource > bufferSize)
 			{
-				Array.Copy(buffer, sourceOffset + (fromSource - bufferSize), history, 0, bufferSize);
+				int tailIndex = position % bufferSize;
+				int tailOffset = sourceOffset + (fromSource - bufferSize);
+				Array.Copy(buffer, tailOffset, history, tailIndex, bufferSize - tailIndex);
+				Array.Copy(buffer, tailOffset + (bufferSize - tailIndex), history, 0, tailIndex);
 			}
 			else
 			{
