@@ -343,9 +343,9 @@ namespace SignatureVerifier
         public static byte[] getMessageDigest(Org.BouncyCastle.Asn1.Cms.AttributeTable aTable)
         {
             List<Asn1Encodable> s = getAttributes(aTable, "messageDigest");
-            // getAttributes returns null rather than an empty list, so this Count check does not
-            // catch a missing attribute.
-            if (s.Count == 0)
+            // getAttributes returns null rather than an empty list when the attribute is
+            // missing.
+            if (s == null || s.Count == 0)
             {
                 return null;
             }
