@@ -52,14 +52,16 @@ namespace SignatureVerifier
         }
 
         /// <summary>
-        /// The digest is added to the list only when one with its algorithm already exists.
+        /// The digest is added to the list only when none with its algorithm exists yet; otherwise the existing one is reused.
         /// </summary>
         public void addDigest(DigestLinkType reference, BaseDigest digest)
         {
-            if (getDigest(digest.digestAlg) != null)
+            BaseDigest existing = getDigest(digest.digestAlg);
+            if (existing == null)
             {
                 listDigests.Add(digest);
             }
+            else digest = existing;
             addDigestFinale(reference, digest);
         }
 
