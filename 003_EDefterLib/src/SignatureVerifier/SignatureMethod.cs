@@ -1,6 +1,7 @@
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.Oiw;
 using Org.BouncyCastle.Asn1.Pkcs;
+using Org.BouncyCastle.Asn1.X9;
 using Org.BouncyCastle.Security;
 using System;
 using System.Collections.Generic;
@@ -26,7 +27,7 @@ namespace SignatureVerifier
                               {"http://www.w3.org/2001/04/xmldsig-more#rsa-sha256",PkcsObjectIdentifiers.Sha256WithRsaEncryption},
                               {"http://www.w3.org/2001/04/xmldsig-more#rsa-sha384",PkcsObjectIdentifiers.Sha384WithRsaEncryption },
                               {"http://www.w3.org/2001/04/xmldsig-more#rsa-sha512",PkcsObjectIdentifiers.Sha512WithRsaEncryption},
-                              {"http://www.w3.org/2001/04/xmldsig-more#ecdsa-sha384",new DerObjectIdentifier("2.16.840.1.101.3.4.2.2")}
+                              {"http://www.w3.org/2001/04/xmldsig-more#ecdsa-sha384",X9ObjectIdentifiers.ECDsaWithSha384}
                                                        };
 
         public DerObjectIdentifier algorithm;
