@@ -122,6 +122,11 @@ namespace SignatureVerifier
             }
 
             this.digest = XmlDigest.createDigest(Algorithm.Value, innerText.InnerText);
+            if (this.digest == null)
+            {
+                status = StatusCoincidence.FAILURE;
+                return;
+            }
             List<XmlTransform> transforms = new List<XmlTransform>();
             XmlNodeList xnl3 = node.SelectNodes(Prefix + "Transforms/" + Prefix + "Transform", nsMgr);
             if ((xnl3 != null) && (xnl3.Count != 0))
