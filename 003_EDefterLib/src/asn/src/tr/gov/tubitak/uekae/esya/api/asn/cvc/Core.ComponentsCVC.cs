@@ -47,13 +47,13 @@ namespace asn.src.tr.gov.tubitak.uekae.esya.api.asn.cvc
 		{
 			Init();
 
-			Asn1Tag signatureTag = new Asn1Tag(Asn1Tag.APPL, Asn1Tag.CONS, 55);
+			Asn1Tag signatureTag = new Asn1Tag(Asn1Tag.APPL, Asn1Tag.PRIM, 55);
 			int signatureLen = MatchTag(buffer, signatureTag);
 			int signatureEnd = buffer.ByteCount + signatureLen;
 			signature = new Asn1OctetString();
 			signature.Decode(buffer, false, signatureLen);
 
-			Asn1Tag puKRemainderTag = new Asn1Tag(Asn1Tag.APPL, Asn1Tag.CONS, 56);
+			Asn1Tag puKRemainderTag = new Asn1Tag(Asn1Tag.APPL, Asn1Tag.PRIM, 56);
 			int puKRemainderLen = MatchTag(buffer, puKRemainderTag);
 				int puKRemainderEnd = buffer.ByteCount + puKRemainderLen;
 				puKRemainder = new Asn1OctetString();
