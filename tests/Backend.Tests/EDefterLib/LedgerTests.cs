@@ -81,5 +81,17 @@ namespace Backend.Tests.EDefterLib
             Assert.Contains("2 numaralı fişte borç toplamı alacak toplamına eşit değil.", messages);
             Assert.DoesNotContain("1 numaralı fişte borç", messages);
         }
+
+        [Fact]
+        public void JournalAndInventoryPartsEndBeforeTheEntryThatPassesTheLineLimit()
+        {
+            var service = new DefterService(new NoDbRepository().GetTransparentProxy() as IEDefterRepository);
+            var data = Enumerable.Range(1, 4).Select(n => new GroupedData { YevNo = n, GroupCount = 40000, GroupDate = new DateTime(2024, 3, 3 + n) }).ToList();
+            List<PartDate> Month() => new List<PartDate> { new PartDate { StartDate = new DateTime(2024, 3, 1), EndDate = new DateTime(2024, 3, 31), StartYevNo = 1, EndYevNo = 4, PartStatus = PartStatusEnum.NotProcessed } };
+
+            var expected = new[] { "1-2:80000", "3-4:80000" };
+            Assert.Equal(expected, service.GroupDefterData(data, Month()).Select(g => $"{g.StartYevNo}-{g.EndYevNo}:{g.Count}"));
+            Assert.Equal(expected, service.GroupEnvanterData(data, Month()).Select(g => $"{g.StartYevNo}-{g.EndYevNo}:{g.Count}"));
+        }
     }
 }
