@@ -83,6 +83,18 @@ namespace Backend.Tests.EDefterLib
         }
 
         [Fact]
+        public void InventoryEntryTotalsIncludeMainAccountCodesPaddedWithSpaces()
+        {
+            var lines = new List<DefterData> { Line("1", 1, "100  ", "1", 500m), Line("1", 2, "100  ", "2", 200m) };
+            var header = new DefterService(new NoDbRepository().GetTransparentProxy() as IEDefterRepository)
+                .CreateDorlevelDefter(lines, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31), 1, 7, DefterTypeEnum.EnvanterDefter)
+                .Xbrl.AccountingEntries.EntryHeaders.Single();
+
+            Assert.Equal("500.00", header.TotalDebit);
+            Assert.Equal("200.00", header.TotalCredit);
+        }
+
+        [Fact]
         public void JournalAndInventoryPartsEndBeforeTheEntryThatPassesTheLineLimit()
         {
             var service = new DefterService(new NoDbRepository().GetTransparentProxy() as IEDefterRepository);
