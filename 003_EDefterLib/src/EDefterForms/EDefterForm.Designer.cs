@@ -8,7 +8,7 @@ namespace EDefterForms
     {
         /// <summary>
         /// Creates the controls declared in EDefterForm.cs. Load is wired by the constructor; the
-        /// fields and Dispose are in EDefterForm.cs and EDefterForm.7.cs.
+        /// fields and Dispose are in EDefterForm.cs and EDefterForm.SummaryAndArchive.cs.
         /// </summary>
         private void InitializeComponent()
         {
