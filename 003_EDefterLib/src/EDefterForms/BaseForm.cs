@@ -34,7 +34,7 @@ namespace EDefterForms
                     try
                     {
 
-                        var temp = dowork();
+                        var result = dowork();
 
 
                         // Invoke needs a window handle; a form that was never shown has none, so
@@ -43,7 +43,7 @@ namespace EDefterForms
                         System.Threading.Thread.Sleep(100);
 
 
-                        this.Invoke(callback, temp);
+                        this.Invoke(callback, result);
 
 
                     }

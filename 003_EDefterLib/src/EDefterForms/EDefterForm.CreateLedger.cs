@@ -55,11 +55,11 @@ namespace EDefterForms
             if (CheckDateValidity(SelectedMonth, SelectedYear))
             {
                 // Both months are shown in full, whatever the digit count of the current month.
-                var test = string.Format(Properties.Resources.SystemDateNotValid,
+                var dateMessage = string.Format(Properties.Resources.SystemDateNotValid,
                     DateTime.Now.Date.Year.ToString().Substring(0, 4),
                     DateTime.Now.Date.Month.ToString(),
                     SelectedYear.ToString().Substring(0, 4), SelectedMonth.ToString());
-                MessageBox.Show(test, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(dateMessage, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
 
