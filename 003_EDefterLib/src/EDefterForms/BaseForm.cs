@@ -37,9 +37,6 @@ namespace EDefterForms
                         var result = dowork();
 
 
-                        // Invoke needs a window handle; a form that was never shown has none, so
-                        // one is made on the UI thread before the worker starts.
-                        if (!IsHandleCreated) CreateHandle();
                         System.Threading.Thread.Sleep(100);
 
 
@@ -58,6 +55,8 @@ namespace EDefterForms
                     dialog.DialogResult = DialogResult.OK;
 
                 };
+            // Invoke needs a window handle; a form that was never shown has none, so one is made
+            // on the UI thread before the worker starts.
             if (!IsHandleCreated) CreateHandle();
             backgroundWorker1.RunWorkerAsync();
             // Blocks the caller until the worker sets DialogResult; the callback has already run

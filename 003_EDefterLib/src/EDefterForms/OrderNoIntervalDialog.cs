@@ -186,27 +186,24 @@ namespace EDefterForms
             BackgroundWorker worker = new BackgroundWorker();
             worker.DoWork += (sender, args) =>
             {
-                T response = dowork();
-
-                // Invoke needs a window handle. The worker can finish while the constructor is
-                // still running, before the form has been shown.
-                if (!IsHandleCreated)
+                try
                 {
-                    CreateHandle();
+                    T response = dowork();
+
+                    Thread.Sleep(100);
+
+                    // The callback runs on the UI thread.
+                    Invoke(callback, new object[] {response});
                 }
-
-                Thread.Sleep(100);
-
-                // The callback runs on the UI thread. Setting DialogResult afterwards closes the
-                // wait dialog, which releases the blocking ShowDialog call in the caller.
-                Invoke(callback, new object[] {response});
-
-                dialog.DialogResult = DialogResult.OK;
+                finally
+                {
+                    // Setting DialogResult closes the wait dialog, also when dowork or the callback
+                    // throws, which releases the blocking ShowDialog call in the caller.
+                    dialog.DialogResult = DialogResult.OK;
+                }
             };
-            worker.RunWorkerCompleted += (sender, args) =>
-            {
-                dialog.DialogResult = DialogResult.OK;
-            };
+            // Invoke needs a window handle. The work runs while the constructor is still running,
+            // before the form has been shown, so the handle is made here on the UI thread.
             if (!IsHandleCreated)
             {
                 CreateHandle();
