@@ -73,12 +73,13 @@ public class EmbeddedAssembly
         // workaround for AccessViolationException/dynamic assemlies
         bool fileOK = false;
         string tempFile = "";
+        string fileHash;
 
         using (SHA256 sha256 = SHA256.Create())
         {
             // The hash decides whether a temp copy from an earlier run can be reused instead of
             // rewritten.
-            string fileHash = BitConverter.ToString(sha256.ComputeHash(ba)).Replace("-", string.Empty);
+            fileHash = BitConverter.ToString(sha256.ComputeHash(ba)).Replace("-", string.Empty);
             tempFile = Path.GetTempPath() + fileName;
             if (File.Exists(tempFile))
             {
@@ -109,9 +110,8 @@ public class EmbeddedAssembly
         using (FileStream lockStream = new FileStream(tempFile, FileMode.Open, FileAccess.Read, FileShare.Read))
         using (SHA256 sha256 = SHA256.Create())
         {
-            string expectedHash = BitConverter.ToString(sha256.ComputeHash(ba)).Replace("-", string.Empty);
             string actualHash = BitConverter.ToString(sha256.ComputeHash(lockStream)).Replace("-", string.Empty);
-            if (expectedHash != actualHash)
+            if (fileHash != actualHash)
                 throw new Exception(tempFile + " does not match the embedded resource.");
             asm = Assembly.LoadFile(tempFile);
         }
