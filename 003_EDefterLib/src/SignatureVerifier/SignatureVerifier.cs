@@ -105,6 +105,10 @@ namespace SignatureVerifier
                 _prefix = XmlUtilities.GetPrefix(_nsList, signatureNode.NamespaceURI) + ":";
 
                 _signatureNode = signatureNode;
+                _otherIntegrityFailures = false;
+                _certificates.Clear();
+                _xadesCertDigest = null;
+                _signinTimeDateTime = null;
 
                 var xmlNodes = _signatureNode.SelectNodes("./" + _prefix + "SignedInfo", _xmlDsigContext);
                 if (xmlNodes == null || (xmlNodes.Count == 0))
@@ -658,6 +662,11 @@ namespace SignatureVerifier
                 _otherIntegrityFailures = true;
                 _xadesSigner.getXmlMatch().signatureCoincidence = XadesMatch.state.Error;
             }
+            if (_xadesSigner.getXmlMatch().signatureCoincidence == XadesMatch.state.Unset)
+            {
+                _otherIntegrityFailures = true;
+                _xadesSigner.getXmlMatch().signatureCoincidence = XadesMatch.state.Error;
+            }
         }
 
         private void UpdateInformation()
@@ -742,7 +751,7 @@ namespace SignatureVerifier
 
             bool[] ku = _xmlSigner.Cert.GetKeyUsage();
 
-            if (!ku[0])
+            if (ku != null && !ku[0])
             {
                 _verificationResults.Add(new VerificationResult() { Status = VerificationStatus.Nok, Label = "İmza Sertifikası", Message = "İmza içeriğinde kullanılan sertifika dijital imza amacı taşımamaktadır" });
             }

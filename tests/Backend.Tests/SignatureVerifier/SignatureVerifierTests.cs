@@ -63,6 +63,41 @@ namespace Backend.Tests.SignatureVerifier
         }
 
         [Fact]
+        public void SignatureMethodOtherThanTheSignedDigestGivesNokOnStructure()
+        {
+            var rows = Verify(Signed.Value.Replace("xmldsig-more#rsa-sha256", "xmldsig-more#rsa-sha512"));
+            Assert.Equal(VerificationStatus.Nok, rows.Single(r => r.Label == "İmza Yapısı").Status);
+        }
+
+        [Fact]
+        public void CertificateWithoutKeyUsageIsNotReportedAsUnfitForSigning()
+        {
+            var rows = Verify(Sign(Ledger, keyUsage: false));
+            Assert.Equal(VerificationStatus.Ok, rows.Single(r => r.Label == "İmza Yapısı").Status);
+            Assert.DoesNotContain(rows, r => r.Label == "İmza Sertifikası" && r.Status == VerificationStatus.Nok);
+        }
+
+        [Fact]
+        public void EachSignatureOfADocumentIsCheckedWithItsOwnCertificate()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(Signed.Value);
+            var keys = Keys();
+            var signedXml = new SignedXml(doc) { SigningKey = DotNetUtilities.ToRSA((RsaPrivateCrtKeyParameters)keys.Private) };
+            signedXml.SignedInfo.SignatureMethod = "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256";
+            signedXml.AddReference(new Reference("#SignedProperties1") { DigestMethod = Sha256 });
+            signedXml.KeyInfo.AddClause(new KeyInfoX509Data(DotNetUtilities.ToX509Certificate(
+                Certificate(keys, "TEST ONAY", X509Extensions.KeyUsage, new KeyUsage(KeyUsage.DigitalSignature)))));
+            signedXml.ComputeSignature();
+            doc.DocumentElement.AppendChild(doc.ImportNode(signedXml.GetXml(), true));
+
+            var rows = Verify(doc.OuterXml);
+            Assert.Equal("TEST ONAY", rows.Last(r => r.Label == "İmza Sertifikası" && r.Status == VerificationStatus.Info).Message);
+            Assert.Equal(VerificationStatus.Ok, rows.Last(r => r.Label == "İmza Yapısı").Status);
+            Assert.Equal(1, rows.Count(r => r.Label == "Sertifika Geçerlilik Tarihi"));
+        }
+
+        [Fact]
         public void UnsignedLedgerGivesNoSignatureFound()
         {
             var row = Assert.Single(Verify(Ledger));
@@ -109,12 +144,19 @@ namespace Backend.Tests.SignatureVerifier
             return (XmlElement)parent.AppendChild(e);
         }
 
-        static string Sign(string xml)
+        static AsymmetricCipherKeyPair Keys()
         {
             var kpg = new RsaKeyPairGenerator();
             kpg.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-            var keys = kpg.GenerateKeyPair();
-            var cert = Certificate(keys, "TEST MALI MUHUR", X509Extensions.KeyUsage, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.NonRepudiation));
+            return kpg.GenerateKeyPair();
+        }
+
+        static string Sign(string xml, bool keyUsage = true)
+        {
+            var keys = Keys();
+            var cert = keyUsage
+                ? Certificate(keys, "TEST MALI MUHUR", X509Extensions.KeyUsage, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.NonRepudiation))
+                : Certificate(keys, "TEST MALI MUHUR", X509Extensions.BasicConstraints, new BasicConstraints(false));
             var tsaCert = Certificate(keys, "TEST TSA", X509Extensions.ExtendedKeyUsage, new ExtendedKeyUsage(KeyPurposeID.IdKPTimeStamping));
 
             var doc = new XmlDocument();
