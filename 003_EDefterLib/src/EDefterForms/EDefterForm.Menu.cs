@@ -350,6 +350,8 @@ namespace EDefterForms
                 // Entries with Tip 2 are left out of every gap and approval check. The list is
                 // sorted so Last() gives the latest existing year-month.
                 List<int> existingList = createdList.Where(t => t.Tip != 2).OrderBy(t => t.YilKodu).ThenBy(t => t.AyKodu).Select(t => t.YilKodu * 100 + t.AyKodu).ToList();
+                if (!existingList.Any())
+                    return false;
                 DateTime start = fiscalDate.FISCALYEARSTART;
                 List<int> allMonthsInFiscalYear = new List<int>();
                 // Builds every month from fiscal start to fiscal end inclusive; a fiscal year from

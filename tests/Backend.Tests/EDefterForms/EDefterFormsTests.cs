@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using EDefterForms;
 using EDefterLib.DataModel;
+using EDefterLib.Entity;
 using EDefterLib.Enums;
 using EDefterLib.Service;
 using EDefterLib.utils;
@@ -41,6 +42,18 @@ namespace Backend.Tests.EDefterForms
             Assert.StartsWith("System.Data.SqlClient.SqlException", error);
             Assert.Null(window.Service);
             Assert.Equal(new[] { "paramsTabPage", "eDefterListTabPage", "archiveTab" }, tabs);
+
+            // Creating a ledger first checks the earlier months; a ledger report (Tip 2) is no ledger there.
+            window.Service = new Fake<IDefterService>(new Dictionary<string, Func<object[], object>>
+            {
+                ["GetBFormMas"] = a => new DefterData { FISCALYEARSTART = new DateTime(2024, 1, 1), FISCALYEAREND = new DateTime(2024, 12, 31) },
+                ["GetCreatedDeftersInFiscal"] = a => new List<NEdefter> { new NEdefter { YilKodu = 2024, AyKodu = 1, Tip = 2 } },
+                ["AddLog"] = a => null
+            }).Object;
+            window.SelectedYear = 2024;
+            window.SelectedMonth = 3;
+            var check = typeof(EDefterForm).GetMethod("HasNotApprovedPreviousMonth", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Assert.False((bool)check.Invoke(window, null));
         }
 
         [Fact]
