@@ -490,7 +490,7 @@ namespace EDefterLib.db
                     #region Command
 
                     var cmd = conn.CreateCommand();
-                    cmd.CommandText = ConnectionParams.DbType == DbTypeEnum.Sql ? SqlStrings.GetGroupedDataEnvanterSql : SqlStrings.GetGroupedDataOra;
+                    cmd.CommandText = ConnectionParams.DbType == DbTypeEnum.Sql ? SqlStrings.GetGroupedDataEnvanterSql : SqlStrings.GetGroupedDataEnvanterOra;
 
                     var param = cmd.CreateParameter();
                     param.ParameterName = "STARTDATE";
