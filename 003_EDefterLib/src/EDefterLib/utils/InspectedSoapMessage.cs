@@ -72,7 +72,8 @@ namespace EDefterLib.utils
             {
                 soapDocument.Save(xtw);
             }
-            var soapMessage = Message.CreateMessage(new XmlTextReader(new StreamReader(tempFileName, new System.Text.UTF8Encoding(false))), int.MaxValue, request.Version);
+            var soapMessage = Message.CreateMessage(new XmlTextReader(new StreamReader(new MemoryStream(File.ReadAllBytes(tempFileName)), new System.Text.UTF8Encoding(false))), int.MaxValue, request.Version);
+            File.Delete(tempFileName);
             request = soapMessage;
             return null;
         }
